@@ -1,0 +1,8 @@
+namespace D2_Conversion
+{
+	using System.Xml.Serialization;
+
+    /// <remarks/>
+public class D2VersionedIdentifiable : D2Component {
+    }
+}

@@ -1,0 +1,9 @@
+namespace D2_Conversion
+{
+	public class D2Identifiable:D2Component
+	{
+		public D2Identifiable()
+		{
+		}
+	}
+}
