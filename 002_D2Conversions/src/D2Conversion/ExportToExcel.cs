@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 using Excel = Microsoft.Office.Interop.Excel;
@@ -56,7 +57,7 @@ namespace D2_Conversion
 
             // Insert all the data for each component
             int line = 2;
-            List<D2Component> components = new List<D2Component>(model.d2Components.Values);
+            List<D2Component> components = new List<D2Component>(model.d2Components.Values.OfType<D2Component>());
             components.Sort(new D2ComponentNamePackageComparer());
             foreach (D2Component component in components)
             {
@@ -165,7 +166,7 @@ namespace D2_Conversion
                     else
                         xlWorkSheet.Cells[line, 5] = relation.lowerBound.ToString() + ".." + relation.upperBound.ToString();
 
-                    D2Component target = model.d2Components [relation.target];
+                    D2Class target = model.d2Components [relation.target];
                     xlWorkSheet.Cells[line, 6] = target.name;
 
                     line++;

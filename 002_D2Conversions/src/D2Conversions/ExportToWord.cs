@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
@@ -37,6 +38,120 @@ namespace D2_Conversion
         List<D2Enumeration> oEnumerations = new List<D2Enumeration>();
 
 
+        //exports the data dictionary of the packages of the given profile into a new Word document
+        public bool Export(UmlModel model, string profileName)
+        {
+            Word.Application oWord;
+            Word.Document oDoc;
+
+            oSelectedProfile = profiles[profileName];
+            oDataTypes.Clear();
+            oEnumerations.Clear();
+
+            // the classes of the profile's packages and what they use are exported
+            foreach (D2Class d2Class in model.d2Components.Values)
+            {
+                d2Class.generate = oSelectedProfile.Package.Contains(d2Class.package.name);
+            }
+            SetGenerate(model);
+
+            try
+            {
+                oWord = new Word.ApplicationClass();
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Error while starting Word. Make sure Word is installed", "Start Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            oWord.Visible = true;
+            oDoc = oWord.Documents.Add(ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+            AddParagraph(oDoc, (string)oName + " - " + oSelectedProfile.name, oTableTitleStyle);
+
+            foreach (D2Package package in model.packages)
+            {
+                if (oSelectedProfile.Exclude.Contains(package.name)) continue;
+
+                List<D2Component> classes = GetClasses(package, model).FindAll(c => c.generate);
+                if (classes.Count == 0) continue;
+
+                AddParagraph(oDoc, package.name, oTableTitleStyle);
+                AddParagraph(oDoc, package.definition, oNormalStyle);
+
+                AddParagraph(oDoc, "Classes of the package " + package.name, oTableTitleStyle);
+                Word.Table oTable = AddTable(oDoc, new string[] { "Name", "Designation", "Definition", "Stereotype", "Abstract" });
+                foreach (D2Component component in classes)
+                {
+                    AddClassContent(oTable, component);
+                }
+
+                AddParagraph(oDoc, "Attributes of the classes of the package " + package.name, oTableTitleStyle);
+                oTable = AddTable(oDoc, new string[] { "Class", "Attribute", "Designation", "Definition", "Multiplicity", "Type" });
+                foreach (D2Attribute attribute in GetAttributes(package, model))
+                {
+                    if (attribute.generate && attribute.Component.generate) AddAttributeContent(oTable, attribute, model);
+                }
+
+                AddParagraph(oDoc, "Associations of the classes of the package " + package.name, oTableTitleStyle);
+                oTable = AddTable(oDoc, new string[] { "Class", "Role", "Designation", "Definition", "Multiplicity", "Target" });
+                foreach (D2Relation relation in GetRoles(package, model))
+                {
+                    if (relation.generate && relation.Component.generate) AddAssociationContent(oTable, relation, model);
+                }
+
+                oDoc.Bookmarks.get_Item(ref oEndOfDoc).Range.InsertBreak(ref oPageBreak);
+            }
+
+            oEnumerations.Sort(new D2EnumNameComparer());
+            foreach (D2Enumeration d2Enum in oEnumerations)
+            {
+                AddParagraph(oDoc, d2Enum.name, oTableTitleStyle);
+                AddParagraph(oDoc, d2Enum.definition, oNormalStyle);
+                Word.Table oTable = AddTable(oDoc, new string[] { "Literal", "Designation", "Definition" });
+                AddEnumContent(oTable, d2Enum);
+            }
+
+            if (oDataTypes.Count > 0)
+            {
+                oDataTypes.Sort(new D2DataTypeNameComparer());
+                oDoc.Bookmarks.get_Item(ref oEndOfDoc).Range.InsertBreak(ref oPageBreak);
+                AddParagraph(oDoc, "Data types", oTableTitleStyle);
+                Word.Table oTable = AddTable(oDoc, new string[] { "Name", "Designation", "Definition" });
+                foreach (D2DataType dataType in oDataTypes)
+                {
+                    Word.Row newRow = oTable.Rows.Add(ref oMissing);
+                    oTable.Cell(newRow.Index, 1).Range.Text = dataType.name;
+                    oTable.Cell(newRow.Index, 2).Range.Text = CreateDesignation(dataType.name, dataType.name);
+                    oTable.Cell(newRow.Index, 3).Range.Text = dataType.definition;
+                }
+            }
+            return true;
+        }
+
+
+        private void AddParagraph(Word.Document oDoc, string text, object oStyle)
+        {
+            Word.Paragraph oPara = oDoc.Content.Paragraphs.Add(ref oMissing);
+            oPara.Range.Text = text;
+            oPara.Range.set_Style(ref oStyle);
+            oPara.Range.InsertParagraphAfter();
+        }
+
+
+        //adds a table with a header row at the end of the document
+        private Word.Table AddTable(Word.Document oDoc, string[] header)
+        {
+            Word.Range wrdRng = oDoc.Bookmarks.get_Item(ref oEndOfDoc).Range;
+            Word.Table oTable = oDoc.Tables.Add(wrdRng, 1, header.Length, ref oMissing, ref oMissing);
+            for (int i = 0; i < header.Length; i++)
+            {
+                oTable.Cell(1, i + 1).Range.Text = header[i];
+                oTable.Cell(1, i + 1).Range.Bold = 1;
+            }
+            return oTable;
+        }
+
+
         //propagates generate = true from the components of packages not excluded by the selected profile
         private void SetGenerate(UmlModel model)
         {
@@ -44,7 +159,7 @@ namespace D2_Conversion
             {
                 if (oSelectedProfile.Exclude.Contains(package.name)) continue;
 
-                foreach (D2Component component in package.classes)
+                foreach (D2Component component in package.classes.OfType<D2Component>())
                 {
                     SetGenerateOnComponent(model, component);
                 }
@@ -64,7 +179,7 @@ namespace D2_Conversion
             foreach (D2Relation relation in component.relations)
             {
                 relation.generate = true;
-                D2Component target = model.d2Components[relation.target];
+                D2Component target = (D2Component)model.d2Components[relation.target];
                 target.generate = true;
                 SetGenerateOnComponent(model, target);
             }
@@ -75,7 +190,7 @@ namespace D2_Conversion
         {
             List<D2Component> classes = new List<D2Component>();
 
-            foreach (D2Component component in package.classes)
+            foreach (D2Component component in package.classes.OfType<D2Component>())
             {
                 if (!classes.Contains(component)) classes.Add(component);
             }
@@ -90,7 +205,7 @@ namespace D2_Conversion
         {
             List<D2Relation> roles = new List<D2Relation>();
 
-            foreach (D2Component component in package.classes)
+            foreach (D2Component component in package.classes.OfType<D2Component>())
             {
                 foreach (D2Relation relation in component.relations)
                 {
@@ -112,7 +227,7 @@ namespace D2_Conversion
         {
             List<D2Attribute> attr = new List<D2Attribute>();
 
-            foreach (D2Component component in package.classes)
+            foreach (D2Component component in package.classes.OfType<D2Component>())
             {
                 foreach (D2Attribute attribute in component.attributes)
                 {
@@ -202,7 +317,7 @@ namespace D2_Conversion
             
             if(attrType is D2DataType)
                 AddDataTypeToList((D2DataType)attrType);
-            else
+            else if (attrType is D2Enumeration)
                 AddEnumToList((D2Enumeration)attrType); 
 
             Word.Row newRow = oTable.Rows.Add(ref oMissing);
@@ -302,7 +417,7 @@ namespace D2_Conversion
             else
                 oTable.Cell(newRow.Index, 5).Range.Text = d2assoc.lowerBound.ToString() + ".." + d2assoc.upperBound.ToString();
 
-            D2Component d2Comp = model.d2Components[d2assoc.target];
+            D2Class d2Comp = model.d2Components[d2assoc.target];
             oTable.Cell(newRow.Index, 6).Range.Text = d2Comp.name;
             newRow.AllowBreakAcrossPages = 0;
 
@@ -424,7 +539,7 @@ namespace D2_Conversion
             XmlDocument xmlDoc = new XmlDocument();
             try
             {
-                xmlDoc.Load(AppDomain.CurrentDomain.BaseDirectory + "\\Config.xml");
+                xmlDoc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config.xml"));
 
             }
             catch

@@ -36,7 +36,7 @@ namespace D2_Conversion
                 if (xDoc.DocumentElement.SelectNodes("//xmi:XMI/xmi:Extension/diagrams/diagram", m_xNS).Count == 0)
                 {
                     String messageString = "no diagram information found in the selected XMI file.";
-                    m_log.write(messageString, logLevel.error);
+                    m_log.write(messageString, logLevel.Error);
                     messageString += "\nPlease export a XMI file also containing diagram information!";
                     messageString += "\nConversion will be stopped!";
                     dialogService.ShowMessageBox(messageString, "No diagrams found", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -59,7 +59,7 @@ namespace D2_Conversion
             if (xNList == null || xNList.Count == 0)
             {
                 String messageString = "No packages found in selected XMI file.";
-                m_log.write(messageString, logLevel.error);
+                m_log.write(messageString, logLevel.Error);
                 messageString += "\nConversion will be stopped!";
                 dialogService.ShowMessageBox(messageString, "No packages", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return null;
@@ -99,7 +99,7 @@ namespace D2_Conversion
             else
             {
                 String messageString = "The root of the exported model is not a D2Package or a D2Namespace!";
-                m_log.write(messageString, logLevel.error);
+                m_log.write(messageString, logLevel.Error);
                 messageString += "\nConversion will be stopped!";
                 dialogService.ShowMessageBox(messageString, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return null;
@@ -313,7 +313,7 @@ namespace D2_Conversion
 
 					    default:
 							m_log.write("Found a class named " + node.Attributes.GetNamedItem("name").Value.ToString() +
-								" in package " + parentPackage.name + " with a stereotype that is not handled.", logLevel.debug);
+								" in package " + parentPackage.name + " with a stereotype that is not handled.", logLevel.Debug);
 							break;
 					}
 
@@ -374,7 +374,7 @@ namespace D2_Conversion
 			xE = (XmlElement)xNodeTemp;
             if (xE == null)
             {
-                m_log.write("Enumeration " + parentEnum.name + " has wrong stereotype", logLevel.debug);
+                m_log.write("Enumeration " + parentEnum.name + " has wrong stereotype", logLevel.Debug);
                 querystring = "/xmi:XMI/uml:Model/UML_Profile_for_DATEX_II:*[@base_Class='" + parentEnum.id + "']";
                 xE = GetElement(querystring, xNode, parentEnum.name, "definition");
             }
@@ -406,7 +406,7 @@ namespace D2_Conversion
                 }
                 else
                 {
-                    m_log.write("forbidden multiple inheritance/extension found on Enum '" + parentEnum.name, logLevel.error);
+                    m_log.write("forbidden multiple inheritance/extension found on Enum '" + parentEnum.name, logLevel.Error);
 					dialogService.ShowMessageBox("forbidden multiple inheritance/extension found on Enum '" + parentEnum.name,"Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 					throw new Exception("Forbidden multiple inheritance found");
                 }
@@ -441,7 +441,7 @@ namespace D2_Conversion
 				xE = (XmlElement) xNStereotype2;
                 if (xE == null)
                     {
-                    m_log.write("Enumeration Literal " + newLiteral.name + " on enumeration " + parentEnum.name + " has wrong stereotype", logLevel.debug);
+                    m_log.write("Enumeration Literal " + newLiteral.name + " on enumeration " + parentEnum.name + " has wrong stereotype", logLevel.Debug);
                     querystring2 = "/xmi:XMI/uml:Model/UML_Profile_for_DATEX_II:*[@base_Attribute='" + xNEnum.Attributes.GetNamedItem("xmi:id").Value + "']";
                     xE = GetElement(querystring2, xNEnum, newLiteral.name, "attribute");
                  }
@@ -460,7 +460,7 @@ namespace D2_Conversion
                             }
                             catch (Exception)
                             {
-                                m_log.write("Error reading order number for enumeration literal " + parentEnum.name + "." + newLiteral.name, logLevel.error);
+                                m_log.write("Error reading order number for enumeration literal " + parentEnum.name + "." + newLiteral.name, logLevel.Error);
                                 newLiteral.order = -1;
                             }
                         }
@@ -485,7 +485,7 @@ namespace D2_Conversion
 			XmlElement xElementStereotype = xmlElementStereotype;
 			if (xElementStereotype == null)
 			{
-				m_log.write("ExternalType " + parentType.name + " has wrong stereotype", logLevel.debug);
+				m_log.write("ExternalType " + parentType.name + " has wrong stereotype", logLevel.Debug);
 			}
 			if (xElementStereotype != null)
 			{
@@ -503,7 +503,7 @@ namespace D2_Conversion
             xElementStereotype = xmlElementStereotype;
             if (xElementStereotype == null)
             {
-                m_log.write("Datatype " + parentDataType.name + " has wrong stereotype", logLevel.debug);
+                m_log.write("Datatype " + parentDataType.name + " has wrong stereotype", logLevel.Debug);
             }
             if (xElementStereotype != null)
             {
@@ -617,7 +617,7 @@ namespace D2_Conversion
                 }
                 else
                 {
-                    m_log.write("forbidden multiple inheritance found on Class '" + parentClass.name, logLevel.error);
+                    m_log.write("forbidden multiple inheritance found on Class '" + parentClass.name, logLevel.Error);
 					dialogService.ShowMessageBox("forbidden multiple inheritance found on Class '" + parentClass.name,"Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 					throw new Exception("Forbidden multiple inheritance found");
                 }
@@ -645,7 +645,7 @@ namespace D2_Conversion
 				xmlElementstereotype = (XmlElement) xNStereotype;
 				if (xmlElementstereotype == null)
 				{
-					m_log.write("Attribute " + newAttribute.name + " on " + parentClass.name + " has wrong stereotype", logLevel.debug);
+					m_log.write("Attribute " + newAttribute.name + " on " + parentClass.name + " has wrong stereotype", logLevel.Debug);
 				}
 				{
                     result = GetAttribute(xmlElementstereotype, "schemaAttribute");
@@ -659,7 +659,7 @@ namespace D2_Conversion
 						// Warning only once
 						if ((result != "no") && (result != null))
 						{
-							m_log.write("illegal value found in tagged value schemaAttribute in attribute'" + newAttribute.name + " in class " + parentClass.name, logLevel.debug);
+							m_log.write("illegal value found in tagged value schemaAttribute in attribute'" + newAttribute.name + " in class " + parentClass.name, logLevel.Debug);
 						}
 					}
                     newAttribute.schemaName = GetAttribute(xmlElementstereotype, "schemaName");
@@ -677,7 +677,7 @@ namespace D2_Conversion
                             }
                             catch (Exception)
                             {
-                                m_log.write("Error reading order number for attribute " + newAttribute.name + " on class " + parentClass.name, logLevel.error);
+                                m_log.write("Error reading order number for attribute " + newAttribute.name + " on class " + parentClass.name, logLevel.Error);
                                 newAttribute.order = -1;
                             }
                         }
@@ -758,7 +758,7 @@ namespace D2_Conversion
                     xmlElementstereotype = (XmlElement)xNStereotypeR;
                     if (xmlElementstereotype == null)
 					{
-						m_log.write("Association on class " + parentClass.name + " has wrong stereotype", logLevel.debug);
+						m_log.write("Association on class " + parentClass.name + " has wrong stereotype", logLevel.Debug);
                         newRelation.order = -1;
                     }
 					else
@@ -774,7 +774,7 @@ namespace D2_Conversion
                                 catch (Exception)
                                 {
                                     newRelation.order = -1;
-                                    m_log.write("Error reading order number on relations  on class " + parentClass.name, logLevel.error);
+                                    m_log.write("Error reading order number on relations  on class " + parentClass.name, logLevel.Error);
                                 }
                             }
                             else
@@ -804,7 +804,7 @@ namespace D2_Conversion
                 if (xNode != null)
                 {
                                 umlModel.XMIVersion = xNode.InnerText;
-                    m_log.write("XMI version is '" + umlModel.XMIVersion + "'", logLevel.info);
+                    m_log.write("XMI version is '" + umlModel.XMIVersion + "'", logLevel.Info);
                 }
 
                 // read the ModelRoot stereotype

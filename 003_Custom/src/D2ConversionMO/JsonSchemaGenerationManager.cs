@@ -110,14 +110,14 @@ namespace D2_Conversion
                 if(extensionTypeNs == null)
                 {
                     extensionTypeNs = m_Umlmodel.namespaces.Values[0];
-                    m_log.write("Could not map or find configured namespace for ExtensionType. First Namespace will be used ", logLevel.warning);
+                    m_log.write("Could not map or find configured namespace for ExtensionType. First Namespace will be used ", logLevel.Warning);
                 }
 
                 packages = new ArrayList();
                 foreach (Namespace ns in m_Umlmodel.namespaces.Values)
                 {
                     JSchema xSchema = ns.jsonFile;
-                    m_log.write("creation of json Schema file for namespace " + ns.namespacedef, logLevel.debug);
+                    m_log.write("creation of json Schema file for namespace " + ns.namespacedef, logLevel.Debug);
 
      
 
@@ -152,13 +152,13 @@ namespace D2_Conversion
                 AddUnusedTypes(m_Umlmodel);
                 }
            
-                m_log.write("Json Schema output path " + m_targetPath, logLevel.debug);
+                m_log.write("Json Schema output path " + m_targetPath, logLevel.Debug);
                 foreach (Namespace ns in m_Umlmodel.namespaces.Values)
                 {
                     string sTargetPath = m_targetPath;
                     JSchema xdoc = ns.jsonFile;
 
-                    sTargetPath += @"\" + ns.schemaFileName + ".json";
+                    sTargetPath = Path.Combine(sTargetPath, ns.schemaFileName + ".json");
 
                     //check if schema contains one or more components
                     JObject xLi = (JObject)xdoc.ExtensionData["definitions"];
@@ -171,7 +171,7 @@ namespace D2_Conversion
                         //sort definitions alphabetically
                         var xLi2 = xLi.Children();
 
-                        IOrderedEnumerable<KeyValuePair<string, JToken>> moop = from p in xLi
+                        IEnumerable<KeyValuePair<string, JToken>> moop = from KeyValuePair<string, JToken> p in xLi
                                                                                 let key = p.Key
                                                                                 orderby key
                                                                                 select p;
@@ -207,12 +207,12 @@ namespace D2_Conversion
 
                 try
                 {
-                    m_log.write("number of classes = " + CalculateNumberOfGeneratedClasses(m_Umlmodel).ToString(), logLevel.debug);
+                    m_log.write("number of classes = " + CalculateNumberOfGeneratedClasses(m_Umlmodel).ToString(), logLevel.Debug);
                 }
                 catch (Exception e2)
                 {
                     //no Uml model Info available
-                    m_log.write("no model info available - " + e2.Message, logLevel.debug);
+                    m_log.write("no model info available - " + e2.Message, logLevel.Debug);
                 }
                  
                 
@@ -223,7 +223,7 @@ namespace D2_Conversion
             }
             catch (Exception e)
             {
-                m_log.write("error while creating the Json Schema documents. " + e.Message, logLevel.error);
+                m_log.write("error while creating the Json Schema documents. " + e.Message, logLevel.Error);
                 dialogService.ShowMessageBox
                     (
                         "Error while creating the Json Schema documents. Conversion cancelled",
@@ -306,7 +306,7 @@ namespace D2_Conversion
             }
             catch (Exception e)
             {
-                m_log.write("an error occured while transforming the classes. " + e.Message, logLevel.error);
+                m_log.write("an error occured while transforming the classes. " + e.Message, logLevel.Error);
                 dialogService.ShowMessageBox
                     (
                         "An error occured while transforming the classes.",
@@ -426,7 +426,7 @@ namespace D2_Conversion
             }
             catch (Exception e)
             {
-                m_log.write("an error occured while transforming the classes. " + e.Message, logLevel.error);
+                m_log.write("an error occured while transforming the classes. " + e.Message, logLevel.Error);
                 dialogService.ShowMessageBox
                     (
                         "An error occured while transforming the classes.",
@@ -678,7 +678,7 @@ namespace D2_Conversion
                             {
                                 message = "an Association relating class '" + d2Comp.name + "'";
                                 message += " could not be resolved!";
-                                m_log.write(message, logLevel.warning);
+                                m_log.write(message, logLevel.Warning);
                             }
                         }
                         else
@@ -820,7 +820,7 @@ namespace D2_Conversion
                             {
                                 message = "an Association relating class '" + d2Comp.name + "'";
                                 message += " could not be resolved!";
-                                m_log.write(message, logLevel.warning);
+                                m_log.write(message, logLevel.Warning);
                             }
                         }
                     }
@@ -1129,7 +1129,7 @@ namespace D2_Conversion
                         {
                             columnTO.nr = -1;
                             message = "the Element '" + attr.name + "' in class '" + d2Comp.name + "' has no value for the order tagged value.";
-                            m_log.write(message, logLevel.warning);
+                            m_log.write(message, logLevel.Warning);
                         }
 
                         try
@@ -1223,7 +1223,7 @@ namespace D2_Conversion
                     {
                         columnTO.nr = -1;
                         columnTO.cElem = xEnum;
-                        m_log.write("the literal '" + pals.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.warning);
+                        m_log.write("the literal '" + pals.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.Warning);
                     }
 
                     xSimpleType.Enum.Add(JValue.CreateString(pals.name));
@@ -1379,13 +1379,13 @@ namespace D2_Conversion
                             }
                             else
                             {
-                                m_log.write("no standard data type for the derived data type '" + d2DataType.name + "' found!", logLevel.warning);
+                                m_log.write("no standard data type for the derived data type '" + d2DataType.name + "' found!", logLevel.Warning);
                                 xSimpleType.Type = JSchemaType.String;
                             }
                         }
                         else
                         {
-                            m_log.write("no standard data type for the derived data type '" + d2DataType.name + "' found!", logLevel.warning);
+                            m_log.write("no standard data type for the derived data type '" + d2DataType.name + "' found!", logLevel.Warning);
                             xSimpleType.Type = JSchemaType.String;
                         }
                     }
@@ -1672,7 +1672,7 @@ namespace D2_Conversion
                             {
                                 columnTO.nr = -1;
                                 columnTO.cElem = xEnum;
-                                m_log.write("the literal '" + pals.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.warning);
+                                m_log.write("the literal '" + pals.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.Warning);
                             }
 
                             xSimpleType.Enum.Add(JValue.CreateString(pals.name));

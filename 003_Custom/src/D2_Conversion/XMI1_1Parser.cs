@@ -75,7 +75,7 @@ namespace D2_Conversion
             try
             {
                 fi = new FileInfo(source);
-                m_log.write("Start loading '" + fi.Name + "'",logLevel.Normal);
+                m_log.write("Start loading '" + fi.Name + "'",logLevel.Info);
             }
             catch (Exception ex)
             {
@@ -141,6 +141,7 @@ namespace D2_Conversion
                 package = new D2Package();
                 package.name = node.Attributes.GetNamedItem("name").Value.ToString();
                 package.ID = node.Attributes.GetNamedItem("xmi.id").Value.ToString();
+                package.parent = parentPackage;
                 if (package.ID.StartsWith("EAPK"))
                     ID = "EAID" + package.ID.Substring(4);
                 else
@@ -332,6 +333,7 @@ namespace D2_Conversion
             foreach (XmlNode node in xmlNodeList)
             {
                 litteral = new D2Litteral();
+                litteral.generate = true;
                 litteral.name = node.Attributes.GetNamedItem("name").Value.ToString();
                 xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'kernelModel']";
                 xmlNodeClass = GetElement(xPath, xNode, litteral.name, "kernelModel");
@@ -605,6 +607,7 @@ namespace D2_Conversion
             {
                 attribute = new D2Attribute();
                 attribute.generate = true;
+                attribute.Component = parentClass;
                 attribute.name = node.Attributes.GetNamedItem("name").Value.ToString();
                 xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'kernelModel']";
                 xmlNodeClass = GetElement(xPath, xNode, attribute.name, "kernelModel");
@@ -1015,7 +1018,7 @@ namespace D2_Conversion
                 if (n!=null)
                 {
                     umlModel.XMIVersion = n.InnerText;
-                    m_log.write("XMI version is '"+umlModel.XMIVersion+"'",logLevel.Normal);
+                    m_log.write("XMI version is '"+umlModel.XMIVersion+"'",logLevel.Info);
 
                 }
                 /*for EA6 & EA 7 style xmi*/

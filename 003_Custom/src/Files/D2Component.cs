@@ -12,9 +12,7 @@ namespace D2_Conversion
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public class D2Component {
-        public string name;
-
+    public class D2Component : D2Class {
         public bool isAbstract;
 
         public string stereoType;
@@ -31,24 +29,11 @@ namespace D2_Conversion
 
         public string definition;
 
-        public bool generate;
-        
-        public bool isGenerated;
-        
-        public string SuperD2Component;
-        
-        public string ID;
-
-        public D2Package package;
-        
         public string extensionName;
 
         public string modelBaseVersion;
         public string extensionVersion;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public List<TreeNode> nodes;
-        
         public string rootElement;
 
         public bool kernelModel;

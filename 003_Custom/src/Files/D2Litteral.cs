@@ -2,8 +2,10 @@ namespace D2_Conversion
 {
     public class D2Litteral : System.IComparable<D2Litteral>
     {
+        public string ID;
         public string name;
         public string definition;
+        public bool generate;
         public int order;
         public bool kernelModel;
         public string origin;

@@ -2,11 +2,14 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Schema;
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Schema;
 
 namespace D2_Conversion
 {
+    [System.Xml.Serialization.XmlInclude(typeof(D2Component))]
+    [System.Xml.Serialization.XmlInclude(typeof(D2ExternalComponent))]
     public class D2Class
     {
         public D2Class()
@@ -38,13 +41,9 @@ namespace D2_Conversion
 
     public class D2ModelRoot : D2Component
     {
-        public string extensionName;
-        public string modelBaseVersion;
-        public string extensionVersion;
         public string profileVersion;
         public string profileName;
         public string version;
-        public string rootElement;
     }
 
     [Serializable]
@@ -239,91 +238,6 @@ namespace D2_Conversion
     public interface IDialogService
     {
         void ShowMessageBox(string text, string caption, MessageBoxButtons button, MessageBoxIcon icon);
-    }
-
-    //
-    // Summary:
-    //     Specifies the buttons that are displayed on a message box.
-    public enum MessageBoxButtons
-    {
-        //
-        // Summary:
-        //     The message box displays an OK button.
-        OK = 0,
-        //
-        // Summary:
-        //     The message box displays OK and Cancel buttons.
-        OKCancel = 1,
-        //
-        // Summary:
-        //     The message box displays Abort, Retry, and Ignore buttons.
-        AbortRetryIgnore = 2,
-        //
-        // Summary:
-        //     The message box displays Yes, No, and Cancel buttons.
-        YesNoCancel = 3,
-        //
-        // Summary:
-        //     The message box displays Yes and No buttons.
-        YesNo = 4,
-        //
-        // Summary:
-        //     The message box displays Retry and Cancel buttons.
-        RetryCancel = 5,
-    }
-
-    //
-    // Summary:
-    //     Specifies the icons that are displayed in a message box.
-    public enum MessageBoxIcon
-    {
-        //
-        // Summary:
-        //     The message box contains no symbols.
-        None = 0x0,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of a white X in a circle with a
-        //     red background.
-        Hand = 0x10,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of a white X in a circle with a
-        //     red background.
-        Stop = 0x10,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of a white X in a circle with a
-        //     red background.
-        Error = 0x10,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of a question mark in a circle.
-        //     The question-mark message icon is no longer recommended because it does not
-        //     clearly represent a specific type of message and because the phrasing of a message
-        //     as a question could apply to any message type. In addition, users can confuse
-        //     the message symbol question mark with Help information. Therefore, do not use
-        //     this question mark message symbol in your message boxes. The system continues
-        //     to support its inclusion only for backward compatibility.
-        Question = 0x20,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of an exclamation point in a triangle
-        //     with a yellow background.
-        Exclamation = 0x30,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of an exclamation point in a triangle
-        //     with a yellow background.
-        Warning = 0x30,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of a lowercase letter i in a circle.
-        Asterisk = 0x40,
-        //
-        // Summary:
-        //     The message box contains a symbol consisting of a lowercase letter i in a circle.
-        Information = 0x40,
     }
 
     public enum PSM

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 
@@ -12,8 +13,15 @@ namespace D2_Conversion
         private bool holdOnError;
         private Logging m_log;
         public List<string> simpleTypes;
+        public Configuration config;
+        private IDialogService m_dialogService;
 
         #endregion
+
+        public RulesManager(IDialogService dialogService)
+        {
+            m_dialogService = dialogService;
+        }
 
         #region Properties
     
@@ -36,7 +44,7 @@ namespace D2_Conversion
         {
             ExtensionLevel tmpLevel = ExtensionLevel.LevalA;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 if (curComp.isExtension)
                 {
@@ -77,9 +85,9 @@ namespace D2_Conversion
                             stmp = "Found that both schemaType and schemaTypeInclude tagged value on datatype : " +
                                 tmpDatatype.name + " this is not allowed. ";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
 
                             if (tmp == false)
                                 tmp = true;
@@ -89,7 +97,7 @@ namespace D2_Conversion
             }
             if (tmp == false)
             {
-                m_log.write("the model has no schemaType and schemaTypeInclude tagged values on the same datatype. ", logLevel.INFO);
+                m_log.write("the model has no schemaType and schemaTypeInclude tagged values on the same datatype. ", logLevel.Info);
                 return true ;
             }
             else
@@ -99,7 +107,7 @@ namespace D2_Conversion
                     message = "A violation of schemaType or shcemaTypeInclude tagged values was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "SchemaType or schemaTypeInclude tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "SchemaType or schemaTypeInclude tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -107,7 +115,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of schemaType  or shcemaTypeInclude tagged values was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "SchemaType or schemaTypeInclude tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "SchemaType or schemaTypeInclude tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -141,9 +149,9 @@ namespace D2_Conversion
                                     stmp = "Found that schemaType tagged value on datatype : " +
                                         tmpDatatype.name + " has an value that is not in the predefined list of allowed XSD simpleTypes. ";
                                     if (holdOnError)
-                                    { m_log.write(stmp, logLevel.ERROR_); }
+                                    { m_log.write(stmp, logLevel.Error); }
                                     else
-                                    { m_log.write(stmp, logLevel.WARNING); }
+                                    { m_log.write(stmp, logLevel.Warning); }
                                     if (tmp == false)
                                         tmp = true;
                                 }
@@ -152,9 +160,9 @@ namespace D2_Conversion
                             {
                                 stmp = "Found that datatype: " + tmpDatatype.name + " neither has schemaType nor schemaTypeInclude tagged values set. And it's not a specialization";
                                 if (holdOnError)
-                                { m_log.write(stmp, logLevel.ERROR_); }
+                                { m_log.write(stmp, logLevel.Error); }
                                 else
-                                { m_log.write(stmp, logLevel.WARNING); }
+                                { m_log.write(stmp, logLevel.Warning); }
 
                                 if (tmp == false)
                                     tmp = true;
@@ -167,7 +175,7 @@ namespace D2_Conversion
             }
             if (tmp == false)
             {
-                m_log.write("the model has no schemaType tagged values that are not allowed.", logLevel.INFO);
+                m_log.write("the model has no schemaType tagged values that are not allowed.", logLevel.Info);
                 return true;
             }
             else
@@ -177,7 +185,7 @@ namespace D2_Conversion
                     message = "A violation of schemaType tagged values was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "SchemaType tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "SchemaType tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -185,7 +193,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of schemaType tagged values was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "SchemaType tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "SchemaType tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -199,15 +207,15 @@ namespace D2_Conversion
 
             string stmp;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 if (curComp.definition == "" || curComp.definition == null)
                 {
                     stmp = "Found that tagged value definition on class " + curComp.name + " is empty or missing";
                     if (holdOnError)
-                    { m_log.write(stmp, logLevel.ERROR_); }
+                    { m_log.write(stmp, logLevel.Error); }
                     else
-                    { m_log.write(stmp, logLevel.WARNING); }
+                    { m_log.write(stmp, logLevel.Warning); }
                     if (tmp == false)
                         tmp = true;
                 }
@@ -216,7 +224,7 @@ namespace D2_Conversion
 
             if (tmp == false)
             {
-                m_log.write("the model has no missing definitions on classes.", logLevel.INFO);
+                m_log.write("the model has no missing definitions on classes.", logLevel.Info);
                 return true;
             }
             else
@@ -226,7 +234,7 @@ namespace D2_Conversion
                     message = "A violation of definition tagged values was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Definition tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "Definition tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -234,7 +242,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of definition tagged values was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Definition tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "Definition tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -252,7 +260,7 @@ namespace D2_Conversion
                 if (curPackage.definition == "" || curPackage.definition == null)
                 {
                     stmp= "Found that tagged value definition on package " + curPackage.name + " is empty or missing";
-                    m_log.write(stmp,logLevel.WARNING);
+                    m_log.write(stmp,logLevel.Warning);
                 }
             }
         }
@@ -270,9 +278,9 @@ namespace D2_Conversion
                 {
                     stmp = "Found that tagged value definition on type " + curType.name + " is empty or missing";
                     if (holdOnError)
-                    { m_log.write(stmp, logLevel.ERROR_); }
+                    { m_log.write(stmp, logLevel.Error); }
                     else
-                    { m_log.write(stmp, logLevel.WARNING); }
+                    { m_log.write(stmp, logLevel.Warning); }
                     if (tmp == false)
                         tmp = true;
                 }
@@ -280,7 +288,7 @@ namespace D2_Conversion
                 
             if (tmp == false)
             {
-                m_log.write("the model has no missing definitions on datatypes or enumerations.", logLevel.INFO);
+                m_log.write("the model has no missing definitions on datatypes or enumerations.", logLevel.Info);
                 return true;
             }
             else
@@ -290,7 +298,7 @@ namespace D2_Conversion
                     message = "A violation of definition tagged values was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Definition tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "Definition tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -298,7 +306,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of definition tagged values was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Definition tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "Definition tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
                 }
@@ -313,14 +321,14 @@ namespace D2_Conversion
             bool isInModel;
             string stmp;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Attribute curAttribute in curComp.attributes)
                 {
                     if (curAttribute.targetClass != "" && curAttribute.targetClass != null)
                     {
                         isInModel = false;
-                        foreach (D2Component testedComp in model.d2Components.Values)
+                        foreach (D2Component testedComp in model.d2Components.Values.OfType<D2Component>())
                         {
                             if (testedComp.name == curAttribute.targetClass)
                             {
@@ -332,9 +340,9 @@ namespace D2_Conversion
                             stmp = "Found that tagged value targetClass on attribute " + curAttribute.name;
                             stmp += " on class " + curComp.name + " points to a class that does not exists in the model.";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
 
@@ -348,7 +356,7 @@ namespace D2_Conversion
 
             if (tmp == false)
             {
-                m_log.write("the model has no tagetClass tagged value pointing to a nonexisting class.", logLevel.INFO);
+                m_log.write("the model has no tagetClass tagged value pointing to a nonexisting class.", logLevel.Info);
                 return true;
             }
             else
@@ -358,7 +366,7 @@ namespace D2_Conversion
                     message = "A violation of tagetClass tagged values was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "targetClass tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "targetClass tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -366,7 +374,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of targetClass tagged values was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "targetClass tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "targetClass tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -382,7 +390,7 @@ namespace D2_Conversion
 
             string stmp;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Attribute curAttribute in curComp.attributes)
                 {
@@ -391,9 +399,9 @@ namespace D2_Conversion
                         stmp = "Found that tagged value definition on attribute " + curAttribute.name;
                         stmp += " on class " + curComp.name + " is empty or missing";
                         if (holdOnError)
-                        { m_log.write(stmp, logLevel.ERROR_); }
+                        { m_log.write(stmp, logLevel.Error); }
                         else
-                        { m_log.write(stmp, logLevel.WARNING); }
+                        { m_log.write(stmp, logLevel.Warning); }
                         if (tmp == false)
                             tmp = true;
                     }
@@ -404,7 +412,7 @@ namespace D2_Conversion
 
             if (tmp == false)
             {
-                m_log.write("the model has no missing definitions on attributes.", logLevel.INFO);
+                m_log.write("the model has no missing definitions on attributes.", logLevel.Info);
                 return true;
             }
             else
@@ -414,7 +422,7 @@ namespace D2_Conversion
                     message = "A violation of definition tagged values was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Definition tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "Definition tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -422,7 +430,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of definition tagged values was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Definition tagged value violation",
+                    m_dialogService.ShowMessageBox(message, "Definition tagged value violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -438,7 +446,7 @@ namespace D2_Conversion
 
             string stmp;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 tmpList = new SortedList<string,D2Relation>();
                 
@@ -453,9 +461,9 @@ namespace D2_Conversion
                             stmp += " on class : " + curComp.name ;
                             stmp += " is missing definition. Definition is requiered when two roles point two the same target ";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
                         }
@@ -468,9 +476,9 @@ namespace D2_Conversion
                             stmp += " on class : " + curComp.name ;
                             stmp += " is missing definition. Definition is requiered when two roles point two the same target ";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
                         }
@@ -487,7 +495,7 @@ namespace D2_Conversion
 
             if (tmp == false)
             {
-                m_log.write("the model has no roles without definitions that point to the same target.", logLevel.INFO);
+                m_log.write("the model has no roles without definitions that point to the same target.", logLevel.Info);
                 return true;
             }
             else
@@ -497,7 +505,7 @@ namespace D2_Conversion
                     message = "A violation of roles without definitions was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Role definition violation",
+                    m_dialogService.ShowMessageBox(message, "Role definition violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -505,7 +513,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of roles without definitions was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Role definition violation",
+                    m_dialogService.ShowMessageBox(message, "Role definition violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -520,7 +528,7 @@ namespace D2_Conversion
 
             string stmp;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Attribute curAttribute in curComp.attributes)
                 {
@@ -532,9 +540,9 @@ namespace D2_Conversion
                             stmp += " on class : " + curComp.name ;
                             stmp += " has a type that is not defined " ;
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
 
@@ -546,9 +554,9 @@ namespace D2_Conversion
                         stmp += " on class : " + curComp.name ;
                         stmp += " does not have a type ";
                         if (holdOnError)
-                        { m_log.write(stmp, logLevel.ERROR_); }
+                        { m_log.write(stmp, logLevel.Error); }
                         else
-                        { m_log.write(stmp, logLevel.WARNING); }
+                        { m_log.write(stmp, logLevel.Warning); }
                         if (tmp == false)
                             tmp = true;
 
@@ -560,7 +568,7 @@ namespace D2_Conversion
 
             if (tmp == false)
             {
-                m_log.write("the model has no attributes that have a missing data type", logLevel.INFO);
+                m_log.write("the model has no attributes that have a missing data type", logLevel.Info);
                 return true;
             }
             else
@@ -570,7 +578,7 @@ namespace D2_Conversion
                     message = "A violation of attribute data type was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Attribute data type violation",
+                    m_dialogService.ShowMessageBox(message, "Attribute data type violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -578,7 +586,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of attribute data type was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Attribute data type violation",
+                    m_dialogService.ShowMessageBox(message, "Attribute data type violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -593,7 +601,7 @@ namespace D2_Conversion
 
             string stmp;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Attribute curAttribute in curComp.attributes)
                 {
@@ -605,9 +613,9 @@ namespace D2_Conversion
                             stmp += " on class : " + curComp.name ;
                             stmp += " has a tagged value attribute = true and multiplicity unbounded this is illegal.";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
                         }
@@ -619,7 +627,7 @@ namespace D2_Conversion
 
             if (tmp == false)
             {
-                m_log.write("the model has no attributes with attribute tagged value set to yes and upper multiplicity unbounded", logLevel.INFO);
+                m_log.write("the model has no attributes with attribute tagged value set to yes and upper multiplicity unbounded", logLevel.Info);
                 return true;
             }
             else
@@ -629,7 +637,7 @@ namespace D2_Conversion
                     message = "A violation of attribute multiplicity was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Attribute multiplicity violation",
+                    m_dialogService.ShowMessageBox(message, "Attribute multiplicity violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -637,7 +645,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of attribute multiplicity was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Attribute multiplicity violation",
+                    m_dialogService.ShowMessageBox(message, "Attribute multiplicity violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -653,7 +661,7 @@ namespace D2_Conversion
 
             string stmp;
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 numbers = new List<int>();
                 foreach (D2Attribute curAttribute in curComp.attributes)
@@ -664,9 +672,9 @@ namespace D2_Conversion
                         stmp += " on class : " + curComp.name ;
                         stmp += " is missing or has illegal value";
                         if (holdOnError)
-                        { m_log.write(stmp, logLevel.ERROR_); }
+                        { m_log.write(stmp, logLevel.Error); }
                         else
-                        { m_log.write(stmp, logLevel.WARNING); }
+                        { m_log.write(stmp, logLevel.Warning); }
                         if (tmp == false)
                             tmp = true;
                         
@@ -683,9 +691,9 @@ namespace D2_Conversion
                             stmp += " on class : " + curComp.name ;
                             stmp += " is not unique within the class ";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
 
@@ -700,7 +708,7 @@ namespace D2_Conversion
                         D2Component target = null;
                         try
                         {
-                            target = model.d2Components[curRelation.target];
+                            target = (D2Component)model.d2Components[curRelation.target];
                         }
                         catch (Exception)
                         {
@@ -708,9 +716,9 @@ namespace D2_Conversion
                             stmp += " and class: " + curRelation.target;
                             stmp += " is missing or has illegal value "; 
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
                         }
@@ -720,9 +728,9 @@ namespace D2_Conversion
                          stmp += " and class: " + target.name;
                          stmp += " is missing or has illegal value "; 
                          if (holdOnError)
-                         { m_log.write(stmp, logLevel.ERROR_); }
+                         { m_log.write(stmp, logLevel.Error); }
                          else
-                         { m_log.write(stmp, logLevel.WARNING); }
+                         { m_log.write(stmp, logLevel.Warning); }
                          if (tmp == false)
                              tmp = true;
                         }
@@ -736,14 +744,14 @@ namespace D2_Conversion
                         }
                         else
                         {
-                            D2Component target = model.d2Components[curRelation.target];
+                            D2Component target = (D2Component)model.d2Components[curRelation.target];
                             stmp = "Found that order number on association between class : " + curComp.name;
                             stmp += " and class: " + target.name;
                             stmp += " is not unique within the class ";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
 
@@ -767,9 +775,9 @@ namespace D2_Conversion
                             stmp += " on enumeration " + tmpEnum.name;
                             stmp += " is missing or has illegal value ";
                             if (holdOnError)
-                            { m_log.write(stmp, logLevel.ERROR_); }
+                            { m_log.write(stmp, logLevel.Error); }
                             else
-                            { m_log.write(stmp, logLevel.WARNING); }
+                            { m_log.write(stmp, logLevel.Warning); }
                             if (tmp == false)
                                 tmp = true;
                         }
@@ -786,9 +794,9 @@ namespace D2_Conversion
                                 stmp += tmpEnum.name;
                                 stmp += " is not unique within the enumeration ";
                                 if (holdOnError)
-                                { m_log.write(stmp, logLevel.ERROR_); }
+                                { m_log.write(stmp, logLevel.Error); }
                                 else
-                                { m_log.write(stmp, logLevel.WARNING); }
+                                { m_log.write(stmp, logLevel.Warning); }
                                 if (tmp == false)
                                     tmp = true;
                             }
@@ -800,7 +808,7 @@ namespace D2_Conversion
             
             if (tmp == false)
             {
-                m_log.write("the model has no illegal order numbers", logLevel.INFO);
+                m_log.write("the model has no illegal order numbers", logLevel.Info);
                 return true;
             }
             else
@@ -810,7 +818,7 @@ namespace D2_Conversion
                     message = "A violation of order numbers was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Order number connection violation",
+                    m_dialogService.ShowMessageBox(message, "Order number connection violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -818,7 +826,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of order numbers was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Order number connection violation",
+                    m_dialogService.ShowMessageBox(message, "Order number connection violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -834,13 +842,13 @@ namespace D2_Conversion
             string stmp;
 
 
-            foreach (D2Component curComp in model.d2Components.Values)
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Attribute curAttribute in curComp.attributes)
                 {
                     if (!tested.Contains(curAttribute.name))
                     {
-                        foreach (D2Component testedComp in model.d2Components.Values)
+                        foreach (D2Component testedComp in model.d2Components.Values.OfType<D2Component>())
                         {
                             foreach (D2Attribute testedAttribute in testedComp.attributes)
                             {
@@ -854,9 +862,9 @@ namespace D2_Conversion
                                             stmp += " and on class : " + testedComp.name ;
                                             stmp += " has different definitions ";
                                             if (holdOnError)
-                                            { m_log.write(stmp, logLevel.ERROR_); }
+                                            { m_log.write(stmp, logLevel.Error); }
                                             else
-                                            { m_log.write(stmp, logLevel.WARNING); }
+                                            { m_log.write(stmp, logLevel.Warning); }
                                             if (tmp == false)
                                                 tmp = true;
                                         }
@@ -867,9 +875,9 @@ namespace D2_Conversion
                                         stmp += " and on class : " + testedComp.name ;
                                         stmp += " has different types ";
                                         if (holdOnError)
-                                        { m_log.write(stmp, logLevel.ERROR_); }
+                                        { m_log.write(stmp, logLevel.Error); }
                                         else
-                                        { m_log.write(stmp, logLevel.WARNING); }
+                                        { m_log.write(stmp, logLevel.Warning); }
                                         if (tmp == false)
                                             tmp = true;
                                     }
@@ -885,7 +893,7 @@ namespace D2_Conversion
             }
             if (tmp == false)
             {
-                m_log.write("the model has no attribute scope violations", logLevel.INFO);
+                m_log.write("the model has no attribute scope violations", logLevel.Info);
                 return true;
             }
             else
@@ -895,7 +903,7 @@ namespace D2_Conversion
                     message = "A violation of attribute scope was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Attribute scope violation",
+                    m_dialogService.ShowMessageBox(message, "Attribute scope violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -903,7 +911,7 @@ namespace D2_Conversion
                 {
                     message = "A violation of attribute scope was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Attribute scope violation",
+                    m_dialogService.ShowMessageBox(message, "Attribute scope violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
@@ -919,7 +927,7 @@ namespace D2_Conversion
         public bool CheckExtensions(UmlModel model)
         {
             string message;
-            foreach (D2Component curComp in model.d2Components.Values )
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
             {
                 if (curComp.isExtension)
                 {
@@ -927,22 +935,22 @@ namespace D2_Conversion
                     {
                         message = "Found ilegal extension value on class : " + curComp.name;
                         if (holdOnError)
-                        { m_log.write(message, logLevel.ERROR_); }
+                        { m_log.write(message, logLevel.Error); }
                         else
-                        { m_log.write(message, logLevel.WARNING); }
+                        { m_log.write(message, logLevel.Warning); }
                     
                         message = "This DATEX II model contains ilegal extension values.";
                         message += " The value must be levelb or levelc.";
                         if (holdOnError)
                         {
                             message += "\nTherefor the conversion can not be performed!";
-                            MessageBox.Show(message, "Ilegal extension values found",
+                            m_dialogService.ShowMessageBox(message, "Ilegal extension values found",
                               MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                         else
                         {
                             message += "\nConversion will continue.";
-                            MessageBox.Show(message, "Ilegal extension value found",
+                            m_dialogService.ShowMessageBox(message, "Ilegal extension value found",
                               MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                         return false;
@@ -950,11 +958,11 @@ namespace D2_Conversion
                     
                     if (curComp.extension == "levelb")
                     {
-                        m_log.write("Found levelB extension : "+curComp.name,logLevel.INFO);
+                        m_log.write("Found levelB extension : "+curComp.name,logLevel.Info);
                     }
                     if (curComp.extension == "levelc")
                     {
-                        m_log.write("Found levelC extension : " + curComp.name, logLevel.INFO);
+                        m_log.write("Found levelC extension : " + curComp.name, logLevel.Info);
                     }
                 }
             }
@@ -968,7 +976,7 @@ namespace D2_Conversion
             string message ;
             int count = 0;
             bool tmp = false;
-            foreach (D2Component curComp in umlModel.d2Components.Values)
+            foreach (D2Component curComp in umlModel.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Relation curRelation in curComp.relations)
                 {
@@ -977,9 +985,9 @@ namespace D2_Conversion
                         count ++; ;
                         message = "an forbidden cyclic loop found relating class '" + curComp.name + "'";
                         if (holdOnError)
-                        { m_log.write(message, logLevel.ERROR_); }
+                        { m_log.write(message, logLevel.Error); }
                         else
-                        { m_log.write(message, logLevel.WARNING); }
+                        { m_log.write(message, logLevel.Warning); }
                         if (!tmp)
                             tmp = true;
                     }
@@ -992,21 +1000,21 @@ namespace D2_Conversion
                 if (holdOnError)
                 {
                     message += "\nTherefor the conversion can not be performed!";
-                    MessageBox.Show(message, "Cyclic loop found",
+                    m_dialogService.ShowMessageBox(message, "Cyclic loop found",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
                 else
                 {
                     message += "\nConversion will continue.";
-                    MessageBox.Show(message, "Cyclic loop found",
+                    m_dialogService.ShowMessageBox(message, "Cyclic loop found",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
             }
             else
             {
-                m_log.write("the model does not contain forbidden cycles.", logLevel.INFO);
+                m_log.write("the model does not contain forbidden cycles.", logLevel.Info);
                 return true;
             }
         }
@@ -1024,9 +1032,9 @@ namespace D2_Conversion
                 {
                     message = "the name of the package '"+curPack.name + "' is a violation of the naming convention!";
                     if (holdOnError)
-                    { m_log.write(message, logLevel.ERROR_); }
+                    { m_log.write(message, logLevel.Error); }
                     else
-                    { m_log.write(message, logLevel.WARNING); }
+                    { m_log.write(message, logLevel.Warning); }
                     tmp = true;
                 }
             }
@@ -1040,9 +1048,9 @@ namespace D2_Conversion
                     message = "the package name '"+curPack.name ;
                     message += "' appears several times within the model.";
                     if (holdOnError)
-                    { m_log.write(message, logLevel.ERROR_); }
+                    { m_log.write(message, logLevel.Error); }
                     else
-                    { m_log.write(message, logLevel.WARNING); }
+                    { m_log.write(message, logLevel.Warning); }
 
                     tmp = true;
                 }
@@ -1055,31 +1063,31 @@ namespace D2_Conversion
             r = new System.Text.RegularExpressions.Regex("[A-Z][0-9a-zA-Z]*");
             
             // check class name conventions
-            foreach (D2Component curClass in umlModel.d2Components.Values)
+            foreach (D2Component curClass in umlModel.d2Components.Values.OfType<D2Component>())
             {
                 if (r.Match(curClass.name).ToString() != curClass.name)
                 {
                     message = "the name of the class '" + curClass.name + "' is a violation of the naming convention!";
                     if (holdOnError)
-                    { m_log.write(message, logLevel.ERROR_); }
+                    { m_log.write(message, logLevel.Error); }
                     else
-                    { m_log.write(message, logLevel.WARNING); }
+                    { m_log.write(message, logLevel.Warning); }
                     tmp = true;
                 }
             }
             tmpList = new List<string>();
             
             // check for multiple use of class names
-            foreach (D2Component curClass in umlModel.d2Components.Values)
+            foreach (D2Component curClass in umlModel.d2Components.Values.OfType<D2Component>())
             {
                 if (tmpList.Contains(curClass.name))
                 {
                     message = "the class name '"+curClass.name ;
                     message += "' appears several times within the model.";
                     if (holdOnError)
-                    { m_log.write(message, logLevel.ERROR_); }
+                    { m_log.write(message, logLevel.Error); }
                     else
-                    { m_log.write(message, logLevel.WARNING); }
+                    { m_log.write(message, logLevel.Warning); }
                     
                     tmp = true;
                 }
@@ -1099,9 +1107,9 @@ namespace D2_Conversion
                         message = "the class name '" + curType.name;
                         message += "' appears several times within the model.";
                         if (holdOnError)
-                        { m_log.write(message, logLevel.ERROR_); }
+                        { m_log.write(message, logLevel.Error); }
                         else
-                        { m_log.write(message, logLevel.WARNING); }
+                        { m_log.write(message, logLevel.Warning); }
                         tmp = true;
                     }
                     else
@@ -1114,7 +1122,7 @@ namespace D2_Conversion
             r = new System.Text.RegularExpressions.Regex("([a-z]|[A-Z]{2,})[0-9a-zA-Z]*");
 
             // check names of attributes
-            foreach (D2Component curComp in umlModel.d2Components.Values)
+            foreach (D2Component curComp in umlModel.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Attribute curAttribute in curComp.attributes)
                 {
@@ -1124,9 +1132,9 @@ namespace D2_Conversion
                         message += "in class '" + curComp.name + "' ";
                         message += "is a violation of the naming convention!";
                         if (holdOnError)
-                        { m_log.write(message, logLevel.ERROR_); }
+                        { m_log.write(message, logLevel.Error); }
                         else
-                        { m_log.write(message, logLevel.WARNING); }
+                        { m_log.write(message, logLevel.Warning); }
                         tmp = true;
                     }
                 }
@@ -1135,7 +1143,7 @@ namespace D2_Conversion
             r = new System.Text.RegularExpressions.Regex("([a-z]|[A-Z]{2,})[0-9a-zA-Z]*");
 
             // check names of association ends (qualifiers)
-            foreach (D2Component curComp in umlModel.d2Components.Values)
+            foreach (D2Component curComp in umlModel.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Relation curRelation in curComp.relations)
                 {
@@ -1147,9 +1155,9 @@ namespace D2_Conversion
                             message += "on class '" + curComp.name + "' ";
                             message += "is a violation of the naming convention!";
                             if (holdOnError)
-                            { m_log.write(message, logLevel.ERROR_); }
+                            { m_log.write(message, logLevel.Error); }
                             else
-                            { m_log.write(message, logLevel.WARNING); }
+                            { m_log.write(message, logLevel.Warning); }
                             tmp = true;
                         }
                     }
@@ -1158,7 +1166,7 @@ namespace D2_Conversion
 
             r = new System.Text.RegularExpressions.Regex("([a-z]|[A-Z]{2,})[0-9a-zA-Z]*");
             // check names of association ends (roles)
-            foreach (D2Component curComp in umlModel.d2Components.Values)
+            foreach (D2Component curComp in umlModel.d2Components.Values.OfType<D2Component>())
             {
                 foreach (D2Relation curRelation in curComp.relations)
                 {
@@ -1170,9 +1178,9 @@ namespace D2_Conversion
                             message += "on class '" + curComp.name + "' ";
                             message += "is a violation of the naming convention!";
                             if (holdOnError)
-                            { m_log.write(message, logLevel.ERROR_); }
+                            { m_log.write(message, logLevel.Error); }
                             else
-                            { m_log.write(message, logLevel.WARNING); }
+                            { m_log.write(message, logLevel.Warning); }
                             tmp = true;
                         }
                     }
@@ -1180,7 +1188,7 @@ namespace D2_Conversion
             }
 
             // check each class for single use of names (attributes, roles and qualifiers)
-            foreach (D2Component curComp in umlModel.d2Components.Values)
+            foreach (D2Component curComp in umlModel.d2Components.Values.OfType<D2Component>())
             {
                 tmpList = new List<string>();
                 foreach (D2Attribute curAttribute in curComp.attributes)
@@ -1192,11 +1200,11 @@ namespace D2_Conversion
                         message += "' is similar or equal to another attribute or role name.'";
                         if (holdOnError)
                         {
-                        	m_log.write(message, logLevel.ERROR_);
+                        	m_log.write(message, logLevel.Error);
                         }
                         else
                         {
-                                m_log.write(message, logLevel.WARNING);
+                                m_log.write(message, logLevel.Warning);
                         }
                         tmp = true;
                     }
@@ -1213,11 +1221,11 @@ namespace D2_Conversion
                             message += "' is similar or equal to another attribute or role name.'";
                             if (holdOnError)
                             {
-                                m_log.write(message, logLevel.ERROR_);
+                                m_log.write(message, logLevel.Error);
                             }
                             else
                             {
-                                m_log.write(message, logLevel.WARNING);
+                                m_log.write(message, logLevel.Warning);
                             }
                             tmp = true;
                         }
@@ -1240,11 +1248,11 @@ namespace D2_Conversion
                             message += "' is similar or equal to another attribute, qualifier or role name.'";
                             if (holdOnError)
                             {
-                              m_log.write(message, logLevel.ERROR_);
+                              m_log.write(message, logLevel.Error);
                             }
                             else
                             {
-                                m_log.write(message, logLevel.WARNING);
+                                m_log.write(message, logLevel.Warning);
                             }
                             tmp = true;
                         }
@@ -1262,11 +1270,11 @@ namespace D2_Conversion
                             message += "' is similar or equal to another attribute, qualifier or role name.'";
                             if (holdOnError)
                             {
-                              m_log.write(message, logLevel.ERROR_);
+                              m_log.write(message, logLevel.Error);
                             }
                             else
                             {
-                                m_log.write(message, logLevel.WARNING);
+                                m_log.write(message, logLevel.Warning);
                             }
                             tmp = true;
                         }
@@ -1277,7 +1285,7 @@ namespace D2_Conversion
                     }
                     else
                     {
-                        D2Component target = umlModel.d2Components[curRelation.target];
+                        D2Component target = (D2Component)umlModel.d2Components[curRelation.target];
                         if (tmpList.Contains(target.name.ToLower()))
                         {
                             message = "role (generated from class name) '" + target.name;
@@ -1285,11 +1293,11 @@ namespace D2_Conversion
                             message += "' is similar or equal to another attribute, qualifier or role name.'";
                             if (holdOnError)
                             {
-                              m_log.write(message, logLevel.ERROR_);
+                              m_log.write(message, logLevel.Error);
                             }
                             else
                             {
-                                m_log.write(message, logLevel.WARNING);
+                                m_log.write(message, logLevel.Warning);
                             }
                             tmp = true;
                         }
@@ -1311,18 +1319,18 @@ namespace D2_Conversion
                     {
                         message = "the name of the datatype '" + curType.name + "' is a violation of the naming convention!";
                         if (holdOnError)
-                        { m_log.write(message, logLevel.ERROR_); }
+                        { m_log.write(message, logLevel.Error); }
                         else
-                        { m_log.write(message, logLevel.WARNING); }
+                        { m_log.write(message, logLevel.Warning); }
                         tmp = true;
                     }
                     if (curType is D2Enumeration)
                     {
                         message = "the name of the enemuration '" + curType.name + "' is a violation of the naming convention!";
                         if (holdOnError)
-                        { m_log.write(message, logLevel.ERROR_); }
+                        { m_log.write(message, logLevel.Error); }
                         else
-                        { m_log.write(message, logLevel.WARNING); }
+                        { m_log.write(message, logLevel.Warning); }
                         tmp = true;
                     }
                 }
@@ -1339,9 +1347,9 @@ namespace D2_Conversion
                         message = "the enumeration name '" + curType.name;
                         message += "' appears several times within the model.";
                         if (holdOnError)
-                        { m_log.write(message, logLevel.ERROR_); }
+                        { m_log.write(message, logLevel.Error); }
                         else
-                        { m_log.write(message, logLevel.WARNING); }
+                        { m_log.write(message, logLevel.Warning); }
                         tmp = true;
                     }
                     else
@@ -1367,9 +1375,9 @@ namespace D2_Conversion
                             message += "in enemuration '" + tmp1.name + "' ";
                             message += "is a violation of the naming convention!";
                             if (holdOnError)
-                            { m_log.write(message, logLevel.ERROR_); }
+                            { m_log.write(message, logLevel.Error); }
                             else
-                            { m_log.write(message, logLevel.WARNING); }
+                            { m_log.write(message, logLevel.Warning); }
                             tmp = true;
                         }
                     }
@@ -1381,7 +1389,7 @@ namespace D2_Conversion
 
             if (tmp == false)
             {
-                m_log.write("the model is according to the naming convention", logLevel.INFO);
+                m_log.write("the model is according to the naming convention", logLevel.Info);
                 return true;
             }
             else
@@ -1391,7 +1399,7 @@ namespace D2_Conversion
                     message = "A violation of the naming convention was discovered.\n";
                     message += "The check will continue but conversion will be stopped!\n";
 
-                    MessageBox.Show(message, "Naming convention violation",
+                    m_dialogService.ShowMessageBox(message, "Naming convention violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -1399,11 +1407,276 @@ namespace D2_Conversion
                 {
                     message = "A violation of the naming convention was discovered. Conversion will continue!\n";
 
-                    MessageBox.Show(message, "Naming convention violation",
+                    m_dialogService.ShowMessageBox(message, "Naming convention violation",
                       MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
             }
+        }
+
+        public void CheckModelVersion(UmlModel model)
+        {
+            m_log.write("XMI version of the model: " + model.XMIVersion, logLevel.Info);
+            m_log.write("version of the model: " + model.Version, logLevel.Info);
+            if (model.modelBaseVersion == null || model.modelBaseVersion == "")
+            {
+                m_log.write("Found that the model has no modelBaseVersion", logLevel.Warning);
+            }
+            else
+            {
+                m_log.write("modelBaseVersion of the model: " + model.modelBaseVersion, logLevel.Info);
+            }
+        }
+
+        public bool CheckFacetsOnAttribute(UmlModel model)
+        {
+            bool tmp = false;
+
+            foreach (D2Component curComp in model.d2Components.Values.OfType<D2Component>())
+            {
+                foreach (D2Attribute curAttribute in curComp.attributes)
+                {
+                    if (curAttribute.facets == null || curAttribute.facets == "") continue;
+
+                    string stmp = "Found facets on attribute : " + curAttribute.name + " on class : " + curComp.name;
+                    if (curAttribute.facets.Contains("<xs:") && !curAttribute.facets.EndsWith("/>") && !curAttribute.facets.EndsWith(">"))
+                    {
+                        LogFinding(stmp + " that are not closed");
+                        tmp = true;
+                    }
+                    if (curAttribute.attribute)
+                    {
+                        LogFinding(stmp + " where tagged value attribute = yes, this is not allowed");
+                        tmp = true;
+                    }
+                    if (curAttribute.targetClass != null && curAttribute.targetClass != "")
+                    {
+                        LogFinding(stmp + " where tagged value targetClass is used, this is not allowed");
+                        tmp = true;
+                    }
+                    D2Type dataType = null;
+                    if (curAttribute.type != null && model.d2Types.TryGetValue(curAttribute.type, out dataType) && dataType.name == "MultilingualString")
+                    {
+                        LogFinding(stmp + " of datatype MultilingualString, this is not allowed");
+                        tmp = true;
+                    }
+                }
+            }
+            return Result(tmp, "the model has no illegal facets on attributes.", "facets on attributes", "Facets violation");
+        }
+
+        public bool CheckClassNameScope(UmlModel model)
+        {
+            bool tmp = false;
+            List<string> tmpList = new List<string>();
+
+            foreach (D2Class curClass in model.d2Components.Values)
+            {
+                string scopedName = curClass.NamespaceName + ":" + curClass.name;
+                if (tmpList.Contains(scopedName))
+                {
+                    LogFinding("the class name '" + curClass.name + "' appears several times within the namespace '" + curClass.NamespaceName + "'.");
+                    tmp = true;
+                }
+                else
+                {
+                    tmpList.Add(scopedName);
+                }
+            }
+            return Result(tmp, "the model has no class names that appear several times within a namespace.", "class names within a namespace", "Class name scope violation");
+        }
+
+        public bool CheckTypeNameScope(UmlModel model)
+        {
+            bool tmp = false;
+            List<string> tmpList = new List<string>();
+
+            foreach (D2Class curClass in model.d2Components.Values)
+            {
+                tmpList.Add(curClass.NamespaceName + ":" + curClass.name);
+            }
+            foreach (D2Type curType in model.d2Types.Values)
+            {
+                string scopedName = curType.NamespaceName + ":" + curType.name;
+                if (tmpList.Contains(scopedName))
+                {
+                    LogFinding("the type name '" + curType.name + "' appears several times as class or type name within the namespace '" + curType.NamespaceName + "'.");
+                    tmp = true;
+                }
+                else
+                {
+                    tmpList.Add(scopedName);
+                }
+            }
+            return Result(tmp, "the model has no type names that appear several times within a namespace.", "type names within a namespace", "Type name scope violation");
+        }
+
+        public bool CheckNamespaceNameScope(UmlModel model)
+        {
+            bool tmp = false;
+            List<string> tmpList = new List<string>();
+
+            foreach (D2Package curPackage in model.packages)
+            {
+                if (!(curPackage is D2Namespace) && !(curPackage is D2ExternalNamespace)) continue;
+
+                if (tmpList.Contains(curPackage.name))
+                {
+                    LogFinding("the namespace name '" + curPackage.name + "' appears several times within the model.");
+                    tmp = true;
+                }
+                else
+                {
+                    tmpList.Add(curPackage.name);
+                }
+            }
+            tmpList = new List<string>();
+            foreach (Namespace curNamespace in model.namespaces.Values)
+            {
+                if (tmpList.Contains(curNamespace.schemaFileName))
+                {
+                    LogFinding("the schema name '" + curNamespace.schemaFileName + "' is used by several namespaces.");
+                    tmp = true;
+                }
+                else
+                {
+                    tmpList.Add(curNamespace.schemaFileName);
+                }
+            }
+            return Result(tmp, "the model has no namespace or schema names that appear several times.", "namespace names", "Namespace name violation");
+        }
+
+        public bool CheckNamespacePrefix(UmlModel model)
+        {
+            bool tmp = false;
+            List<string> tmpList = new List<string>();
+
+            foreach (Namespace curNamespace in model.namespaces.Values)
+            {
+                if (curNamespace.nsPrefix == null || curNamespace.nsPrefix == "")
+                {
+                    LogFinding("Found that the namespace '" + curNamespace.namespacedef + "' has no prefix");
+                    tmp = true;
+                }
+                else if (tmpList.Contains(curNamespace.nsPrefix))
+                {
+                    LogFinding("the prefix '" + curNamespace.nsPrefix + "' of the namespace '" + curNamespace.namespacedef + "' is used by another namespace.");
+                    tmp = true;
+                }
+                else
+                {
+                    tmpList.Add(curNamespace.nsPrefix);
+                }
+            }
+            return Result(tmp, "the model has a unique prefix on each namespace.", "namespace prefixes", "Namespace prefix violation");
+        }
+
+        public bool CheckExternalNamespace(UmlModel model)
+        {
+            bool tmp = false;
+
+            foreach (D2ExternalNamespace curNamespace in model.packages.OfType<D2ExternalNamespace>())
+            {
+                if (curNamespace.nameSpaceURI == null || curNamespace.nameSpaceURI == "")
+                {
+                    LogFinding("Found that tagged value namespaceUri on external namespace " + curNamespace.name + " is empty or missing");
+                    tmp = true;
+                }
+                if (curNamespace.schemaLocation == null || curNamespace.schemaLocation == "")
+                {
+                    LogFinding("Found that tagged value schemaLocation on external namespace " + curNamespace.name + " is empty or missing");
+                    tmp = true;
+                }
+                if (curNamespace.prefix == null || curNamespace.prefix == "")
+                {
+                    LogFinding("Found that tagged value prefix on external namespace " + curNamespace.name + " is empty or missing");
+                    tmp = true;
+                }
+            }
+            return Result(tmp, "the model has no external namespaces with missing tagged values.", "external namespace tagged values", "External namespace violation");
+        }
+
+        public bool CheckExternalComponents(UmlModel model)
+        {
+            bool tmp = false;
+
+            foreach (D2ExternalComponent curComp in model.d2Components.Values.OfType<D2ExternalComponent>())
+            {
+                if (curComp.schemaName == null || curComp.schemaName == "")
+                {
+                    LogFinding("Found that tagged value schemaName on external class " + curComp.name + " is empty or missing");
+                    tmp = true;
+                }
+                if (!(curComp.package is D2ExternalNamespace))
+                {
+                    LogFinding("Found that external class " + curComp.name + " is not in an external namespace");
+                    tmp = true;
+                }
+            }
+            foreach (D2ExternalType curType in model.d2Types.Values.OfType<D2ExternalType>())
+            {
+                if (curType.schemaName == null || curType.schemaName == "")
+                {
+                    LogFinding("Found that tagged value schemaName on external type " + curType.name + " is empty or missing");
+                    tmp = true;
+                }
+                if (!(curType.package is D2ExternalNamespace))
+                {
+                    LogFinding("Found that external type " + curType.name + " is not in an external namespace");
+                    tmp = true;
+                }
+            }
+            return Result(tmp, "the model has no external classes or types with missing tagged values.", "external classes or types", "External class violation");
+        }
+
+        public bool CheckLevelCNamspaceAndSchema(UmlModel model)
+        {
+            bool tmp = false;
+
+            if (model.extensionLevel == ExtensionLevel.LevelC)
+            {
+                if (config.LevelCNamespaceFirstpart == null || config.LevelCNamespaceFirstpart == "" || config.LevelCNamespaceFirstpart == config.DATEXIINamespaceFirstPart)
+                {
+                    LogFinding("Found that the level C namespace '" + config.LevelCNamespaceFirstpart + "' of the configuration is empty or the DATEX II namespace");
+                    tmp = true;
+                }
+                if (config.LevelCSchemaFileNameFirstpart == null || config.LevelCSchemaFileNameFirstpart == "" || config.LevelCSchemaFileNameFirstpart == config.DATEXIISchemaFileNameFirstPart)
+                {
+                    LogFinding("Found that the level C schema name '" + config.LevelCSchemaFileNameFirstpart + "' of the configuration is empty or the DATEX II schema name");
+                    tmp = true;
+                }
+            }
+            return Result(tmp, "the model has a valid level C namespace and schema name.", "the level C namespace and schema name", "Level C namespace violation");
+        }
+
+        private void LogFinding(string message)
+        {
+            if (holdOnError)
+            { m_log.write(message, logLevel.Error); }
+            else
+            { m_log.write(message, logLevel.Warning); }
+        }
+
+        private bool Result(bool found, string passed, string violation, string caption)
+        {
+            string message;
+            if (found == false)
+            {
+                m_log.write(passed, logLevel.Info);
+                return true;
+            }
+            if (holdOnError)
+            {
+                message = "A violation of " + violation + " was discovered.\n";
+                message += "The check will continue but conversion will be stopped!\n";
+                m_dialogService.ShowMessageBox(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else
+            {
+                message = "A violation of " + violation + " was discovered. Conversion will continue!\n";
+                m_dialogService.ShowMessageBox(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            return false;
         }
         #endregion
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 namespace D2_Conversion
@@ -32,7 +33,7 @@ namespace D2_Conversion
         private void CreateIndex()
         {
             string file = "index.rst";
-            m_indexFile = new StreamWriter(m_path + "\\" + file);
+            m_indexFile = new StreamWriter(Path.Combine(m_path, file));
 
             m_indexFile.WriteLine(".. toctree::");
             m_indexFile.WriteLine(":maxdepth: 3");
@@ -60,9 +61,9 @@ namespace D2_Conversion
             string file = package.name + ".rst";
             string path;
             if (parentPath != "")
-                path = m_path + "\\" + parentPath + "\\" + package.name;
+                path = Path.Combine(m_path, parentPath, package.name);
             else
-                path = m_path + "\\" + package.name;
+                path = Path.Combine(m_path, package.name);
 
             DirectoryInfo info = new DirectoryInfo(path);
             if(!info.Exists)
@@ -72,7 +73,7 @@ namespace D2_Conversion
 
             AddIndexItem(package, parentPath);
 
-            using (StreamWriter file2 = new StreamWriter(path + "\\" + file))
+            using (StreamWriter file2 = new StreamWriter(Path.Combine(path, file)))
             {
                 AddPackageLabel(file2, package);
                 AddHeading(file2, package.name);
@@ -87,17 +88,17 @@ namespace D2_Conversion
                     foreach (D2Package p in package.packages)
                     {
                         file2.WriteLine("*" + GetPackageReference(p));
-                        ExportPackage(p, parentPath + "\\" + package.name);
+                        ExportPackage(p, Path.Combine(parentPath, package.name));
                     }
                 }
 
                 if (package.classes.Count > 0)
                 {
                     AddSubHeading(file2, "Classes");
-                    foreach (D2Component c in package.classes)
+                    foreach (D2Component c in package.classes.OfType<D2Component>())
                     {
                         file2.WriteLine("*" + c.name);
-                        ExportClass(c, parentPath + "\\" + package.name + "\\" + c.name);
+                        ExportClass(c, Path.Combine(parentPath, package.name, c.name));
                     }
                 }
             }
@@ -110,9 +111,9 @@ namespace D2_Conversion
             string file = d2Component.name + ".rst";
             string path;
             if (parentPath != "")
-                path = m_path + "\\" + parentPath + "\\";
+                path = Path.Combine(m_path, parentPath);
             else
-                path = m_path + "\\";
+                path = m_path;
 
             DirectoryInfo info = new DirectoryInfo(path);
             if (!info.Exists)
@@ -122,7 +123,7 @@ namespace D2_Conversion
 
             AddIndexItem(d2Component, parentPath);
 
-            using (StreamWriter file2 = new StreamWriter(path + "\\" + file))
+            using (StreamWriter file2 = new StreamWriter(Path.Combine(path, file)))
             {
                 AddLabel(file2, d2Component.name);
                 AddHeading(file2, d2Component.name);

@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 
 
 using System.ComponentModel;
@@ -994,7 +995,7 @@ namespace D2_Conversion
 						string sModelBaseVersion = null;
 						string sExtentionName = null;
 						string sExtensionVersion = null;
-						ExtensionLevel eExtensionLevel = ExtensionLevel.A;
+						ExtensionLevel eExtensionLevel = ExtensionLevel.LevalA;
         
  
 						sVersion = m_conversionManager.Umlmodel.Version;
@@ -1033,13 +1034,13 @@ namespace D2_Conversion
 						}
 						switch(eExtensionLevel)
 						{
-							case ExtensionLevel.A:
+							case ExtensionLevel.LevalA:
 								txtExtensionLevel.Text = "Level A";
 								break;
-							case ExtensionLevel.B:
+							case ExtensionLevel.LevelB:
 								txtExtensionLevel.Text = "Level B";
 								break;
-							case ExtensionLevel.C:
+							case ExtensionLevel.LevelC:
 								txtExtensionLevel.Text = "Level C";
 								txtNamespace.Enabled = true;
 								txtNamespace.Text = "";
@@ -1087,7 +1088,7 @@ namespace D2_Conversion
 		private void Exit_Click(object sender, System.EventArgs e)
 		{
 			if(m_log != null)
-				m_log.write("log finished",logLevel.info);
+				m_log.write("log finished",logLevel.Info);
 			Close();
 		}
 
@@ -1151,7 +1152,7 @@ namespace D2_Conversion
 						for (int j = 0; j < D2Namespaces.Length; j++)
 						{
 						    Namespace = (ns)D2Namespaces.GetValue(j);
-						    sMsg = outPath.Text + "\\" + Namespace.filename +  ".xsd";
+						    sMsg = Path.Combine(outPath.Text, Namespace.filename +  ".xsd");
 						    if (File.Exists(sMsg))
 						    { 
 							    blnOverwrite = true;
@@ -1195,7 +1196,7 @@ namespace D2_Conversion
 							for (int j = 0; j < D2Namespaces.Length; j++)
 							{
 								Namespace = (ns)D2Namespaces.GetValue(j);
-								sMsg = outPath.Text + "\\" + Namespace.filename +  ".xsd";
+								sMsg = Path.Combine(outPath.Text, Namespace.filename +  ".xsd");
 								if (File.Exists(sMsg))
 								{ 
 									blnOverwrite = true;
@@ -1238,7 +1239,7 @@ namespace D2_Conversion
 				this.UseWaitCursor = true;
 				m_conversionManager.TargetPath = outPath.Text;
 
-				if (!m_conversionManager.GenerateSchema())
+				if (!m_conversionManager.GeneratePSM(m_conversionManager.Config.Psm))
 				{
 					sMsg = "The conversion failed!";
 					sMsg = sMsg + "\nPlease refer to log file '" + m_log.getFileName() + "' for further information.";
@@ -1250,7 +1251,7 @@ namespace D2_Conversion
 					PathDlg.Enabled = true;
 					mainMenu1.MenuItems[0].Enabled = true;
 					m_conversionManager.resetFileNames();
-					m_log.write("the conversion failed", logLevel.error);
+					m_log.write("the conversion failed", logLevel.Error);
 					this.UseWaitCursor = false;
 				}
 				else
@@ -1265,7 +1266,7 @@ namespace D2_Conversion
 					PathDlg.Enabled = true;
 					mainMenu1.MenuItems[0].Enabled = true;
 					m_conversionManager.resetFileNames();
-					m_log.write("the conversion finished successfully", logLevel.info);
+					m_log.write("the conversion finished successfully", logLevel.Info);
 					this.UseWaitCursor = false;
 				}
 			}
@@ -1380,7 +1381,7 @@ namespace D2_Conversion
 				// create objects
 				xmleNSPackageList = xmlConfigDoc.SelectNodes("Config/Namespaces/NS");
 				iNamespaceCount = xmleNSPackageList.Count;
-				m_conversionManager = new ConversionManager();
+				m_conversionManager = new ConversionManager(new ConfigurationManager(new DialogService()).Load(), new DialogService());
 				m_conversionManager.Log = m_log;
 				m_conversionManager.HoldOnError = blnHoldOnError;
 				m_conversionManager.RuleSetProgressBarChangedEvent += new ConversionManager.progressAction(this.m_conversionManager_ProgressBarChangedEvent);
@@ -1389,7 +1390,7 @@ namespace D2_Conversion
 				xmleNSPackageList = xmlConfigDoc.SelectNodes("Config/Namespaces/NS");
 				if (xmleNSPackageList.Count == 0)
 				{
-					return;
+					m_log.write("no namespace packages configured: the namespaces of an XMI 2.1 model are used", logLevel.Info);
 				}
 				for (int i = 0; i < xmleNSPackageList.Count; i++)
 				{
@@ -1399,11 +1400,11 @@ namespace D2_Conversion
 						xmleNSPackage.SelectSingleNode("filename").InnerText,
 						xmleNSPackage.SelectSingleNode("namespacename").InnerText);
 				}
-				m_log.write("reading of namespace information successful",logLevel.trace);
+				m_log.write("reading of namespace information successful",logLevel.Debug);
 
 				// define simpletypes
 
-				xmleNSPackageList = xmlConfigDoc.SelectNodes("Config/SimpleTypes/simpleType");
+				xmleNSPackageList = xmlConfigDoc.SelectNodes("Config/SimpleTypes/SimpleType");
 				if (xmleNSPackageList.Count == 0)
 				{
 					return;
@@ -1411,13 +1412,14 @@ namespace D2_Conversion
 				for (int i = 0; i < xmleNSPackageList.Count; i++)
 				{
 					xmleNSPackage = (XmlElement)xmleNSPackageList.Item(i);
-					m_conversionManager.simpleTypes.Add(xmleNSPackage.InnerText);
+					if (!m_conversionManager.Config.simpleTypes.Contains(xmleNSPackage.InnerText))
+						m_conversionManager.Config.simpleTypes.Add(xmleNSPackage.InnerText);
 				}
-				m_log.write("reading of predefined simpletype information successful",logLevel.trace);				
+				m_log.write("reading of predefined simpletype information successful",logLevel.Debug);				
 			}
 			catch (Exception ex)
 			{
-				m_log.write("An error occured while reading the namespace information! " + ex.Message, logLevel.error);
+				m_log.write("An error occured while reading the namespace information! " + ex.Message, logLevel.Error);
 				MessageBox.Show("An error occured while reading the namespace information!",
 					"Load Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				XMIDlg.Enabled = false;
@@ -1429,7 +1431,7 @@ namespace D2_Conversion
 				mainMenu1.MenuItems[0].MenuItems[3].Enabled = false;
 				return;
 			}
-            m_log.write("reading of configuration file complete", logLevel.info);
+            m_log.write("reading of configuration file complete", logLevel.Info);
 
 		}
 
@@ -1443,7 +1445,7 @@ namespace D2_Conversion
 				PackConProg.Value = e.PercentLoad;
 
 			if (grpProgress.Tag == null)
-				grpProgress.Tag = state.none;
+				grpProgress.Tag = state.notSet;
 
 			if((state)grpProgress.Tag != e.CurrState)
 			{
@@ -1481,7 +1483,7 @@ namespace D2_Conversion
 			{
                 System.IO.FileInfo fiAppDir = new System.IO.FileInfo(Application.StartupPath);
 
-				if (File.Exists(fiAppDir.FullName + "\\" + helpfile))
+				if (File.Exists(Path.Combine(fiAppDir.FullName, helpfile)))
 				{
 					Help.ShowHelp(this, helpfile);
 				}
@@ -1492,7 +1494,7 @@ namespace D2_Conversion
 			catch(Exception h)
 			{
 				MessageBox.Show("Error while loading the help file","Error online help",MessageBoxButtons.OK,MessageBoxIcon.Warning);
-				m_log.write("Error while loading the help file. " + h.Message,logLevel.error);
+				m_log.write("Error while loading the help file. " + h.Message,logLevel.Error);
 			}
 		}
 
@@ -1559,7 +1561,7 @@ namespace D2_Conversion
 		/// <param name="model"></param>
 		private void ClearLists(UmlModel model)
 		{
-			foreach (D2Component c in model.d2Components.Values)
+			foreach (D2Component c in model.d2Components.Values.OfType<D2Component>())
 			{
 				c.nodes.Clear();
 				foreach (D2Attribute a in c.attributes)
@@ -1613,7 +1615,7 @@ namespace D2_Conversion
 			{
 				ShowXMLData_AddNodes(treeview, p, childPackageNode, model);
 			}
-			foreach (D2Component c in package.classes)
+			foreach (D2Component c in package.classes.OfType<D2Component>())
 			{
 				if (c.rootElement != null)
 				{
@@ -1706,7 +1708,7 @@ namespace D2_Conversion
 			theclass.relations.Sort();
 			foreach (D2Relation aRel in theclass.relations)
 			{
-			    dSecondaryClass = model.d2Components[aRel.target];
+			    dSecondaryClass = (D2Component)model.d2Components[aRel.target];
 				if (aRel.role != null)
 				    childNodeA = new TreeNode(aRel.role);
 				else
@@ -1751,7 +1753,7 @@ namespace D2_Conversion
 				
 			}
 			// search for subclasses
-			foreach (D2Component c in model.d2Components.Values)
+			foreach (D2Component c in model.d2Components.Values.OfType<D2Component>())
 			{
 				if (theclass.ID == c.SuperD2Component)
 				{
@@ -1825,7 +1827,7 @@ namespace D2_Conversion
 
 		private void toolStripMenuSave_Click(object sender, EventArgs e)
 		{
-			XmlDocument xmlSelectionDoc = this.SerializeUmlModel(m_conversionManager.Umlmodel);
+			XmlDocument xmlSelectionDoc = m_conversionManager.SerializeUmlModelAsSelection(m_conversionManager.Umlmodel);
 			string sMsg;
 
 			if (xmlSelectionDoc != null)
@@ -1839,7 +1841,7 @@ namespace D2_Conversion
 					catch(Exception err)
 					{
 						sMsg = err.ToString();
-						m_conversionManager.Log.write(sMsg, logLevel.error);
+						m_conversionManager.Log.write(sMsg, logLevel.Error);
 						MessageBox.Show("There was an error saving the selection. See log for error message. Save cannot continue!",
 							"Error");
 					}
@@ -1865,7 +1867,7 @@ namespace D2_Conversion
 				{
 					string sMsg;
 					sMsg = err.ToString();
-					m_conversionManager.Log.write(sMsg, logLevel.error);
+					m_conversionManager.Log.write(sMsg, logLevel.Error);
 					MessageBox.Show("There was an updating the model with the loaded selection. See log for error message. Load cannot continue!",
 						"Error");
 				}
@@ -1878,7 +1880,7 @@ namespace D2_Conversion
 			{
 				Selection d2Selection = new Selection();
 				d2Selection.packages = model.packages;
-				d2Selection.d2Components = new List<D2Component>(model.d2Components.Values);
+				d2Selection.d2Components = new List<D2Class>(model.d2Components.Values);
 
 				XmlDocument xmlSelectionDoc = new XmlDocument();
 				System.Xml.Serialization.XmlSerializer x = new System.Xml.Serialization.XmlSerializer(typeof(Selection));
@@ -1895,7 +1897,7 @@ namespace D2_Conversion
 			{
 				string sMsg;
 				sMsg = err.ToString();
-				m_conversionManager.Log.write(sMsg, logLevel.error);
+				m_conversionManager.Log.write(sMsg, logLevel.Error);
 				MessageBox.Show("There was an error serializing selection. See log for error message. Save cannot continue!",
 					"Error");
 				return null;
@@ -1923,7 +1925,7 @@ namespace D2_Conversion
 			{
 				string sMsg;
 				sMsg = err.ToString();
-				m_conversionManager.Log.write(sMsg, logLevel.error);
+				m_conversionManager.Log.write(sMsg, logLevel.Error);
 				MessageBox.Show("There was an error deserializing selection. See log for error message. Load cannot continue!",
 					"Error");
 				return null;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using Logging;
 
 namespace D2_Conversion
 {
@@ -271,7 +270,7 @@ namespace D2_Conversion
         {
             if (_packages.Length != 0)
             {
-                string path = _path + "\\packages.csv";
+                string path = Path.Combine(_path, "packages.csv");
                 using (StreamWriter outfile = new StreamWriter(path))
                 {
                     outfile.WriteLine(_packages);
@@ -283,7 +282,7 @@ namespace D2_Conversion
         {
             if (_classes.Length != 0)
             {
-                string path = _path + "\\classes.csv";
+                string path = Path.Combine(_path, "classes.csv");
                 using (StreamWriter outfile = new StreamWriter(path))
                 {
                     outfile.WriteLine(_classes);
@@ -295,7 +294,7 @@ namespace D2_Conversion
         {
             if (_attributes.Length != 0)
             {
-                string path = _path + "\\attributes.csv";
+                string path = Path.Combine(_path, "attributes.csv");
                 using (StreamWriter outfile = new StreamWriter(path))
                 {
                     outfile.WriteLine(_attributes);
@@ -307,7 +306,7 @@ namespace D2_Conversion
         {
             if (_relations.Length != 0)
             {
-                string path = _path + "\\relations.csv";
+                string path = Path.Combine(_path, "relations.csv");
                 using (StreamWriter outfile = new StreamWriter(path))
                 {
                     outfile.WriteLine(_relations);
@@ -319,7 +318,7 @@ namespace D2_Conversion
         {
             if (_enumerations.Length != 0)
             {
-                string path = _path + "\\enumerations.csv";
+                string path = Path.Combine(_path, "enumerations.csv");
                 using (StreamWriter outfile = new StreamWriter(path))
                 {
                     outfile.WriteLine(_enumerations);
@@ -331,7 +330,7 @@ namespace D2_Conversion
         {
             if (_litterals.Length != 0)
             {
-                string path = _path + "\\literals.csv";
+                string path = Path.Combine(_path, "literals.csv");
                 using (StreamWriter outfile = new StreamWriter(path))
                 {
                     outfile.WriteLine(_litterals);

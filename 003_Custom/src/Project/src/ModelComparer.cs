@@ -1,4 +1,3 @@
-using Logging;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +8,7 @@ namespace D2_Conversion
 {
     public class ModelComparer
     {
-        public Logging.Logging log;
+        public Logging log;
         /// <summary>
         /// Comparisons made on the current model with previous semantic model made in base extension. Conditional restrictions are not implemented
         /// </summary>

@@ -5,16 +5,6 @@ using System.Windows.Forms;
 
 namespace D2_Conversion
 {
-    #region enums
-
-    public enum PSM
-    {
-        Java,
-        Dotnet
-    }
-
-    #endregion enums
-
     public class ConfigurationManager
     {
         private IDialogService m_dialogService;
@@ -136,11 +126,11 @@ namespace D2_Conversion
                     Enum.TryParse<PSM>(xmlElem.InnerText, out config.Psm);
                 }
                 else
-                    config.Psm = PSM.Java;
+                    config.Psm = PSM.XMLSchema;
             }
             catch (Exception)
             {
-                config.Psm = PSM.Java;
+                config.Psm = PSM.XMLSchema;
             }
 
 

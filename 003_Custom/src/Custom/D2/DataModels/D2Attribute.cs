@@ -26,6 +26,9 @@ namespace D2_Conversion
         public string origin;
         public string originalCode;
         public string targetClass;
+        public int newLowerBound;
+        public int newUpperBound;
+        public string facets;
         [XmlIgnore]
         public List<TreeNode> nodes;
         public bool kernelModel;
@@ -37,6 +40,8 @@ namespace D2_Conversion
         }
         public D2Attribute(){
             nodes = new List<TreeNode>();
+            newLowerBound = -1;
+            newUpperBound = -1;
         }
     }
 
@@ -102,9 +107,9 @@ namespace D2_Conversion
         }
     } 
 
-    public class D2ComponentNamePackageComparer : IComparer<D2Component>
+    public class D2ComponentNamePackageComparer : IComparer<D2Class>
     {
-        public int Compare(D2Component x, D2Component y)
+        public int Compare(D2Class x, D2Class y)
         {
             int result = x.package.name.CompareTo(y.package.name);
 			if ( result == 0 )

@@ -7,6 +7,8 @@ namespace D2_Conversion {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThrough()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [XmlInclude(typeof(D2Namespace))]
+    [XmlInclude(typeof(D2ExternalNamespace))]
     public class D2Package {
         public string name;
         [XmlElement("packages")]
@@ -14,14 +16,19 @@ namespace D2_Conversion {
         public List<D2Package> packages;
         [XmlElement("classes")]
         [XmlIgnore]
-        public List<D2Component> classes;
+        public List<D2Class> classes;
         public string ID;
         public bool generate;
         public bool kernelModel;
         public string definition;
+        [XmlIgnore]
+        public D2Package parent;
+        [XmlIgnore]
+        public Namespace Namespace;
+        public string NamespaceName;
 		public D2Package() {
 			this.packages = new List<D2Package>();
-			this.classes = new List<D2Component>();
+			this.classes = new List<D2Class>();
 		}
     }
 }

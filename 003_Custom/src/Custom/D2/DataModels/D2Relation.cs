@@ -20,6 +20,8 @@ namespace D2_Conversion
         public string definition;
         public string qualifier;
         public bool generate;
+        public int newLowerBound;
+        public int newUpperBound;
         [XmlIgnore]
         public List<TreeNode> nodes;
         public bool kernelModel;
@@ -31,6 +33,8 @@ namespace D2_Conversion
         }
         public D2Relation() {
             nodes = new List<TreeNode>();
+            newLowerBound = -1;
+            newUpperBound = -1;
         }
     }
 }

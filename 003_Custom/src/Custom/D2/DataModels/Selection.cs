@@ -17,10 +17,14 @@ namespace D2_Conversion
         [System.Xml.Serialization.XmlArrayItemAttribute(Type=typeof(D2VersionedIdentifiable))]
         [System.Xml.Serialization.XmlArrayItemAttribute(Type=typeof(D2Component))]
         [System.Xml.Serialization.XmlArrayItemAttribute(Type=typeof(D2Identifiable))]
-        public List<D2Component> d2Components;
+        [System.Xml.Serialization.XmlArrayItemAttribute(Type=typeof(D2ModelRoot))]
+        [System.Xml.Serialization.XmlArrayItemAttribute(Type=typeof(D2ExternalComponent))]
+        public List<D2Class> d2Components;
+        public List<D2Type> d2Types;
 		public Selection()
 		{
-			d2Components = new List<D2Component>();
+			d2Components = new List<D2Class>();
+			d2Types = new List<D2Type>();
 			packages = new List<D2Package>();
 		}
     }

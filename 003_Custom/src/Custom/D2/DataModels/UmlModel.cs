@@ -20,17 +20,23 @@ namespace D2_Conversion
         public SortedList<string, D2Type> d2Types;
         public List<D2Package> packages;
 
-        public SortedList<String, D2Component> d2Components;
+        public SortedList<String, D2Class> d2Components;
         public ExtensionLevel extensionLevel;
 
         public string extensionName;
         public string modelBaseVersion;
         public string extensionVersion;
         public string XMIVersion;
+        public string Version;
+        public string profileName;
+        public string profileVersion;
+
+        public SortedList<string, Namespace> namespaces;
 
 		public UmlModel() {
             d2Types = new SortedList<String, D2Type>();
-            d2Components = new SortedList<String, D2Component>();
+            d2Components = new SortedList<String, D2Class>();
+            namespaces = new SortedList<string, Namespace>();
 		}
     }
 }

@@ -358,7 +358,7 @@ namespace D2_Conversion
                                 }
                                 else
                                 {
-                                    m_log.write("Found association on class " + d2component.name + " that points to a target that does not exist", logLevel.WARNING);
+                                    m_log.write("Found association on class " + d2component.name + " that points to a target that does not exist", logLevel.Warning);
                                 }
                             }
                             foreach (D2Attribute attrib in d2component.attributes)
@@ -374,7 +374,7 @@ namespace D2_Conversion
                                 }
                                 else
                                 {
-                                    m_log.write("Found unknown type on attribute " + attrib.name + " on class;" + d2component.name, logLevel.WARNING);
+                                    m_log.write("Found unknown type on attribute " + attrib.name + " on class;" + d2component.name, logLevel.Warning);
                                 }
                             }                    
                             if (d2component.SuperD2ComponentObject != null)
@@ -456,7 +456,7 @@ namespace D2_Conversion
                         }
                         else
                         {
-                            m_log.write("Found unknown generalization on class " + myComponent.name, logLevel.WARNING);
+                            m_log.write("Found unknown generalization on class " + myComponent.name, logLevel.Warning);
                         }
                     }
                 }
@@ -616,7 +616,7 @@ namespace D2_Conversion
 			string baseSelectionFile = "LevelAModel"+ m_Umlmodel.modelBaseVersion + ".sbm";
 			if (!string.IsNullOrEmpty(config.BaseFilePath))
 			{
-				baseSelectionFile = config.BaseFilePath + "\\" + baseSelectionFile;
+				baseSelectionFile = Path.Combine(config.BaseFilePath, baseSelectionFile);
 			}
 			
             //compare with source model
@@ -627,27 +627,27 @@ namespace D2_Conversion
 
                 if (baseSelection == null)
                 {
-                    m_log.write("Could not check compliance with Level A. Expected file " + baseSelectionFile + " was not found", logLevel.NORMAL);
+                    m_log.write("Could not check compliance with Level A. Expected file " + baseSelectionFile + " was not found", logLevel.Info);
                 }
                 else
                 {
-                    m_log.write("Start checking compliance with Level A", logLevel.NORMAL);
+                    m_log.write("Start checking compliance with Level A", logLevel.Info);
                     bool aBaseModelCompliance = comparer.CompareModelWithBaseSelection(m_Umlmodel, baseSelection);
 
                     if (aBaseModelCompliance)
                     {
-                        m_log.write("Model is compliant with Level A", logLevel.NORMAL);
+                        m_log.write("Model is compliant with Level A", logLevel.Info);
                         baseModelCompliance = true;
                     }
                     else
                     {
-                        m_log.write("Model is NOT compliant with Level A", logLevel.WARNING);
+                        m_log.write("Model is NOT compliant with Level A", logLevel.Warning);
                     }
                 }				
 			}
 			catch
 			{
-				m_log.write("Exception was thrown during compliance check. Cannot determine if model is  compliant with Level A", logLevel.NORMAL);
+				m_log.write("Exception was thrown during compliance check. Cannot determine if model is  compliant with Level A", logLevel.Info);
 			}
 
             return baseModelCompliance;
@@ -671,7 +671,8 @@ namespace D2_Conversion
 			m_rulesManager.HoldOnError = config.HoldOnError;
 			m_rulesManager.Log = m_log;
 			m_rulesManager.simpleTypes = config.simpleTypes;
-			m_log.write("Start checking the constrains", logLevel.NORMAL);
+			m_rulesManager.config = config;
+			m_log.write("Start checking the constrains", logLevel.Info);
 
 		    step = 0;
             max = 27;
@@ -706,7 +707,7 @@ namespace D2_Conversion
 			doProgress((int)(((float)step / (float)max) * 100), state.check);
 
 			//6
-			if (!m_rulesManager.CheckAttributeNameScope(m_Umlmodel))
+			if (!m_rulesManager.CheckAttributeScope(m_Umlmodel))
 				error = true;
 			step++;
 			doProgress((int)(((float)step / (float)max) * 100), state.check);
@@ -834,7 +835,7 @@ namespace D2_Conversion
 			//27
 			if (!m_xmiParserManager.checkDiagramForPackages())
 			{
-				m_log.write("checking of the constrains finished with errors and conversion will be stopped", logLevel.NORMAL);
+				m_log.write("checking of the constrains finished with errors and conversion will be stopped", logLevel.Info);
 				return false;
 			}
 			step++;
@@ -845,23 +846,23 @@ namespace D2_Conversion
 			{
 				if(error)
 				{
-					m_log.write("checking of the constrains finished with errors and conversion will be stopped", logLevel.NORMAL);
+					m_log.write("checking of the constrains finished with errors and conversion will be stopped", logLevel.Info);
 					return false;
 				}
 				else
 				{
-					m_log.write("checking the constrains successful finished", logLevel.NORMAL);
+					m_log.write("checking the constrains successful finished", logLevel.Info);
 				}
 			}
 			else 
 			{
 				if(error)
 				{
-					m_log.write("checking of the constrains finished with errors, but conversion continued", logLevel.NORMAL);
+					m_log.write("checking of the constrains finished with errors, but conversion continued", logLevel.Info);
 				}
 				else
 				{
-					m_log.write("checking the constrains successful finished", logLevel.NORMAL);
+					m_log.write("checking the constrains successful finished", logLevel.Info);
 				}
 			}
 			return true;
@@ -875,7 +876,11 @@ namespace D2_Conversion
 
 		public bool GeneratePSM(PSM psm)
 		{			
-			CheckModel();
+			// the namespaces and schema names as edited in the main window
+			SetupNamespaces(m_nsList, m_Umlmodel);
+			CreateReferenceNamespaces(m_Umlmodel);
+			if (!CheckModel())
+				return false;
 			ClearIsGenerated();
 
             if (selectionFeature)
@@ -887,7 +892,7 @@ namespace D2_Conversion
 			{
 				case PSM.XMLSchema:
 				{
-					m_log.write("Start generating schema.. ", logLevel.NORMAL);
+					m_log.write("Start generating schema.. ", logLevel.Info);
 					SchemaGenerationManager s = new SchemaGenerationManager(dialogService, config);
 					s.selectionFeature = this.selectionFeature;
 					s.Log = m_log;
@@ -900,7 +905,7 @@ namespace D2_Conversion
 				}
 				case PSM.JSON:
 				{
-					m_log.write("Start generating schema.. ", logLevel.NORMAL);
+					m_log.write("Start generating schema.. ", logLevel.Info);
 					JsonSchemaGenerationManager s = new JsonSchemaGenerationManager(dialogService, config);
 					s.selectionFeature = this.selectionFeature;
 					s.Log = m_log;
@@ -933,7 +938,8 @@ namespace D2_Conversion
                     }
                 }
 
-			    if ((_component.relationReferences.Count == 0) && (_component.SuperD2ComponentChildren.Count == 0) && (_component.SuperD2ComponentObject == null) && (!(_component is D2ModelRoot)))
+			    if ((_component.relationReferences.Count == 0) && (_component.SuperD2ComponentChildren.Count == 0) && (_component.SuperD2ComponentObject == null) && (!(_component is D2ModelRoot))
+			        && !(_component is D2Component && ((D2Component)_component).rootElement != null))
 			    {
 			        _component.generate = false;
 			    }
@@ -1306,7 +1312,7 @@ namespace D2_Conversion
             catch (Exception exc)
             {
                 String New2 = exc.ToString();
-                Log.write(New2, logLevel.ERROR);
+                Log.write(New2, logLevel.Error);
                 return null;
             }
         }
@@ -1332,7 +1338,7 @@ namespace D2_Conversion
             catch (Exception exc)
             {
                 String New2 = exc.ToString();
-                Log.write(New2, logLevel.ERROR);
+                Log.write(New2, logLevel.Error);
                 return null;
             }
         }

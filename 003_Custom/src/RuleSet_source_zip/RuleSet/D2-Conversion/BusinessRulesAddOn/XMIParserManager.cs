@@ -1,9 +1,18 @@
+using System.Windows.Forms;
+using System.Xml;
+
 namespace D2_Conversion
 {
     public class XMIParserManager
     {
         Logging m_log = null;
         XMI1_1Parser m_xmi1_1;
+        IDialogService dialogService;
+
+        public XMIParserManager(IDialogService dialogService)
+        {
+            this.dialogService = dialogService;
+        }
 
         public delegate void progressAction(object sender, RuleSetEventArgs e);
 
@@ -31,6 +40,35 @@ namespace D2_Conversion
         /// <returns>модель в внутреннем формате</returns>
         public UmlModel LoadXMIData(string source)
         {
+            XmlDocument xDoc = new XmlDocument();
+            xDoc.XmlResolver = null;
+            XMIVersion version = XMIVersion.Unknown;
+            try
+            {
+                xDoc.Load(source);
+                if (xDoc.DocumentElement.GetAttribute("xmi.version") == "1.1")
+                    version = XMIVersion.XMI1_1;
+                else if (xDoc.DocumentElement.GetAttribute("version", "http://schema.omg.org/spec/XMI/2.1") == "2.1")
+                    version = XMIVersion.XMI2_1;
+            }
+            catch (XmlException)
+            {
+            }
+            if (version == XMIVersion.XMI2_1)
+            {
+                XMI2_1Parser xmi2_1 = new XMI2_1Parser(dialogService);
+                xmi2_1.RuleSetProgressBarChangedEvent += new XMIParser.progressAction(m_xmi1_1_ProgressBarChangedEvent);
+                xmi2_1.XDoc = xDoc;
+                xmi2_1.HoldOnError = holdOnError;
+                xmi2_1.Log = m_log;
+                return xmi2_1.LoadXMIData();
+            }
+            if (version != XMIVersion.XMI1_1)
+            {
+                m_log.write("Unsupported XMI version in '" + source + "'. Supported are XMI 1.1 and XMI 2.1", logLevel.Error);
+                dialogService.ShowMessageBox("The selected file is not an XMI 1.1 or XMI 2.1 export.\nConversion will be stopped!", "Unsupported XMI version", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+            }
             m_xmi1_1 = new XMI1_1Parser();
             m_xmi1_1.RuleSetProgressBarChangedEvent += new XMI1_1Parser.progressAction(m_xmi1_1_ProgressBarChangedEvent);
             m_xmi1_1.HoldOnError = holdOnError;
