@@ -1148,11 +1148,9 @@ namespace D2_Conversion
 				{
 					if(dInfo.GetFiles().Length > 0) //if path exists and contains already files
 					{
-						D2Namespaces = m_conversionManager.getNamespaceFiles();
-						for (int j = 0; j < D2Namespaces.Length; j++)
+						foreach (D2_Conversion.Namespace d2Namespace in m_conversionManager.Umlmodel.namespaces.Values)
 						{
-						    Namespace = (ns)D2Namespaces.GetValue(j);
-						    sMsg = Path.Combine(outPath.Text, Namespace.filename +  ".xsd");
+						    sMsg = Path.Combine(outPath.Text, d2Namespace.schemaFileName +  ".xsd");
 						    if (File.Exists(sMsg))
 						    { 
 							    blnOverwrite = true;
@@ -1192,11 +1190,9 @@ namespace D2_Conversion
 						}
 						if(dInfo.GetFiles().Length > 0) //if path exists and contains already files
 						{
-							D2Namespaces = m_conversionManager.getNamespaceFiles();
-							for (int j = 0; j < D2Namespaces.Length; j++)
+							foreach (D2_Conversion.Namespace d2Namespace in m_conversionManager.Umlmodel.namespaces.Values)
 							{
-								Namespace = (ns)D2Namespaces.GetValue(j);
-								sMsg = Path.Combine(outPath.Text, Namespace.filename +  ".xsd");
+								sMsg = Path.Combine(outPath.Text, d2Namespace.schemaFileName +  ".xsd");
 								if (File.Exists(sMsg))
 								{ 
 									blnOverwrite = true;

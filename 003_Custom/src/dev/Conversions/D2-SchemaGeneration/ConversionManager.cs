@@ -876,9 +876,6 @@ namespace D2_Conversion
 
 		public bool GeneratePSM(PSM psm)
 		{			
-			// the namespaces and schema names as edited in the main window
-			SetupNamespaces(m_nsList, m_Umlmodel);
-			CreateReferenceNamespaces(m_Umlmodel);
 			if (!CheckModel())
 				return false;
 			ClearIsGenerated();
@@ -1130,6 +1127,12 @@ namespace D2_Conversion
 						
 					m_nsList[i] = temp;
 				}
+			}
+			// the loaded model gets the namespaces and schema names as edited
+			if (m_Umlmodel != null)
+			{
+				SetupNamespaces(m_nsList, m_Umlmodel);
+				CreateReferenceNamespaces(m_Umlmodel);
 			}
 		}
 		public Array getNamespaceFiles()
