@@ -59,8 +59,12 @@ namespace D2Conversion.Tests
 
         public static Models Load(string file, bool withNamespaces)
         {
+            return Load(file, withNamespaces, new ConfigurationManager(new RecordingDialogService()).Load());
+        }
+
+        public static Models Load(string file, bool withNamespaces, Configuration config)
+        {
             Models m = new Models();
-            Configuration config = new ConfigurationManager(m.Dialogs).Load();
             m.Manager = new ConversionManager(config, m.Dialogs);
             s_lines = m.LogLines;
             m.Manager.Log = Log;

@@ -61,7 +61,7 @@ namespace Microsoft.Office.Interop.Word
 
     public class Range
     {
-        private string m_text;
+        private string m_text = "";
         private string m_cell;
         public int Bold;
         public ParagraphFormat ParagraphFormat = new ParagraphFormat();

@@ -70,7 +70,7 @@ namespace D2_Conversion
                                 CreateDesignation(d2Attribute.name, d2Attribute.name) + Delimiter +
                                 d2Attribute.definition + Delimiter +
                                 MultiplicityToString(d2Attribute.lowerBound, d2Attribute.upperBound, d2Attribute.upperBoundUnlimited) + Delimiter +
-                                d2Attribute.type + Delimiter +
+                                (d2Attribute.type != null && model.d2Types.ContainsKey(d2Attribute.type) ? model.d2Types[d2Attribute.type].name : d2Attribute.type) + Delimiter +
                                 d2Attribute.origin + Delimiter +
                                 d2Attribute.originalCode; 
                                 
@@ -110,7 +110,7 @@ namespace D2_Conversion
                                 CreateDesignation(d2Relation.role, d2Relation.role) + Delimiter +
                                 d2Relation.definition + Delimiter +
                                 MultiplicityToString(d2Relation.lowerBound, d2Relation.upperBound, d2Relation.upperBoundUnlimited) + Delimiter +
-                                d2Relation.target;
+                                (model.d2Components.ContainsKey(d2Relation.target) ? model.d2Components[d2Relation.target].name : d2Relation.target);
 
                                 _relations.AppendLine(relationValues);
                             }

@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Schema;
+using D2_Conversion;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace D2Conversion.Tests
+{
+    public class SchemaGenerationTests
+    {
+        private const string XS = "http://www.w3.org/2001/XMLSchema";
+
+        private static XmlSchemaSet Compile(string folder)
+        {
+            List<string> errors = new List<string>();
+            XmlSchemaSet set = new XmlSchemaSet();
+            set.XmlResolver = new XmlUrlResolver();
+            set.ValidationEventHandler += (s, e) => { if (e.Severity == XmlSeverityType.Error) errors.Add(e.Message); };
+            foreach (string file in Directory.GetFiles(folder, "*.xsd"))
+            {
+                set.Add(null, file);
+            }
+            set.Compile();
+            Assert.Empty(errors);
+            return set;
+        }
+
+        private static void Validate(XmlSchemaSet set, string instance)
+        {
+            List<string> errors = new List<string>();
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.ValidationType = ValidationType.Schema;
+            settings.Schemas = set;
+            settings.ValidationEventHandler += (s, e) => errors.Add(e.Message);
+            using (XmlReader reader = XmlReader.Create(new StringReader(instance), settings))
+            {
+                while (reader.Read()) { }
+            }
+            Assert.Empty(errors);
+        }
+
+        private static XmlElement Xs(XmlDocument doc, string xpath)
+        {
+            XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
+            ns.AddNamespace("xs", XS);
+            return (XmlElement)doc.SelectSingleNode(xpath, ns);
+        }
+
+        private static XmlDocument Load(string folder, string file)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Path.Combine(folder, file));
+            return doc;
+        }
+
+        [Fact]
+        public void Xmi21ModelGivesSchemasThatCompileAndValidateAnInstance()
+        {
+            Models m = Models.Load21();
+            string folder = Models.NewFolder();
+            m.Manager.TargetPath = folder;
+            m.Manager.showComments = true;
+
+            Assert.True(m.Manager.GeneratePSM(PSM.XMLSchema));
+
+            Assert.Equal(new[] { "DATEXII_3_Common.xsd", "DATEXII_3_D2Payload.xsd", "DATEXII_3_Situation.xsd" },
+                Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f).ToArray());
+            XmlSchemaSet set = Compile(folder);
+
+            XmlDocument sit = Load(folder, "DATEXII_3_Situation.xsd");
+            Assert.Equal("http://datex2.eu/schema/3/situation", sit.DocumentElement.GetAttribute("targetNamespace"));
+            Assert.Equal(new[] { "overallSeverity", "relatedSituation", "situationRecord", "_situationExtension" },
+                sit.SelectNodes("//*[@name='Situation']/*[local-name()='sequence']/*").Cast<XmlElement>().Select(e => e.GetAttribute("name")).ToArray());
+            XmlElement records = Xs(sit, "//xs:element[@name='situationRecord']");
+            Assert.Equal("sit:SituationRecord", records.GetAttribute("type"));
+            Assert.Equal("", records.GetAttribute("minOccurs"));
+            Assert.Equal("unbounded", records.GetAttribute("maxOccurs"));
+            XmlElement comment = Xs(sit, "//xs:element[@name='comment']");
+            Assert.Equal("0", comment.GetAttribute("minOccurs"));
+            Assert.Equal("unbounded", comment.GetAttribute("maxOccurs"));
+            Assert.Equal("A comment on the accident.", comment.InnerText);
+            Assert.Equal("sit:SituationRecord", Xs(sit, "//xs:complexType[@name='Accident']/xs:complexContent/xs:extension").GetAttribute("base"));
+            Assert.Equal("com:_ExtensionType", Xs(sit, "//xs:element[@name='_accidentExtension']").GetAttribute("type"));
+            Assert.NotNull(Xs(sit, "//xs:complexType[@name='Accident']//xs:attribute[@name='accidentCode']"));
+
+            XmlDocument com = Load(folder, "DATEXII_3_Common.xsd");
+            Assert.Equal(new[] { "highest", "low", "_extended" },
+                com.SelectNodes("//*[@name='SeverityEnum']//*[local-name()='enumeration']/@value").Cast<XmlNode>().Select(n => n.Value).ToArray());
+            Assert.Equal("1024", Xs(com, "//xs:simpleType[@name='String']/xs:restriction/xs:maxLength").GetAttribute("value"));
+            Assert.Equal("com:Integer", Xs(com, "//xs:simpleType[@name='NonNegativeInteger']/xs:restriction").GetAttribute("base"));
+            Assert.Equal("d2:PayloadPublication", Xs(Load(folder, "DATEXII_3_D2Payload.xsd"), "/xs:schema/xs:element[@name='payload']").GetAttribute("type"));
+
+            Validate(set,
+                "<d2:payload xmlns:d2='http://datex2.eu/schema/3/d2Payload' xmlns:sit='http://datex2.eu/schema/3/situation' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='sit:SituationPublication' modelBaseVersion='3'>" +
+                "<d2:publicationTime>2026-12-10T10:00:00Z</d2:publicationTime>" +
+                "<sit:situation id='s1' version='1'><sit:overallSeverity>highest</sit:overallSeverity>" +
+                "<sit:relatedSituation id='s0' version='2' targetClass='Situation'/>" +
+                "<sit:situationRecord xsi:type='sit:Accident' id='r1' version='1' accidentCode='A1'>" +
+                "<sit:situationRecordCreationTime>2026-12-10T09:00:00Z</sit:situationRecordCreationTime>" +
+                "<sit:numberOfVehiclesInvolved>2</sit:numberOfVehiclesInvolved><sit:comment>first</sit:comment><sit:comment>second</sit:comment>" +
+                "</sit:situationRecord></sit:situation></d2:payload>");
+        }
+
+        [Fact]
+        public void Xmi11ModelGivesOneSchemaWithTheEditedNamespace()
+        {
+            Models m = Models.Load11();
+            string folder = Models.NewFolder();
+            m.Manager.TargetPath = folder;
+            ns edited = (ns)m.Manager.getNamespaceFiles().GetValue(0);
+            edited.namespacename = "http://datex2.eu/schema/2_0/1_0";
+            edited.filename = "DATEXIISchema_2_1_0";
+            m.Manager.editNamespace(new ns[] { edited });
+
+            Assert.True(m.Manager.GeneratePSM(PSM.XMLSchema));
+
+            Assert.Equal(new[] { "DATEXIISchema_2_1_0.xsd" }, Directory.GetFiles(folder).Select(Path.GetFileName).ToArray());
+            XmlSchemaSet set = Compile(folder);
+            XmlDocument d2 = Load(folder, "DATEXIISchema_2_1_0.xsd");
+            Assert.Equal(new[] { "exchangeName", "payloadPublication", "_d2LogicalModelExtension" },
+                d2.SelectNodes("//*[@name='D2LogicalModel']/*[local-name()='sequence']/*").Cast<XmlElement>().Select(e => e.GetAttribute("name")).ToArray());
+            Assert.Equal("d2:PayloadPublication", Xs(d2, "//xs:complexType[@name='SituationPublication']/xs:complexContent/xs:extension").GetAttribute("base"));
+            Assert.Equal("required", Xs(d2, "//xs:attribute[@name='lang']").GetAttribute("use"));
+            Assert.Equal("", Xs(d2, "//xs:element[@name='situation']").GetAttribute("minOccurs"));
+            Assert.Equal("unbounded", Xs(d2, "//xs:element[@name='situation']").GetAttribute("maxOccurs"));
+
+            Validate(set,
+                "<d2:d2LogicalModel xmlns:d2='http://datex2.eu/schema/2_0/1_0' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' modelBaseVersion='2'>" +
+                "<d2:exchangeName>test</d2:exchangeName>" +
+                "<d2:payloadPublication xsi:type='d2:SituationPublication' lang='en'><d2:publicationTime>2026-12-10T10:00:00Z</d2:publicationTime>" +
+                "<d2:situation id='s1'><d2:confidentiality>noRestriction</d2:confidentiality><d2:comment>a</d2:comment><d2:comment>b</d2:comment></d2:situation>" +
+                "</d2:payloadPublication></d2:d2LogicalModel>");
+        }
+
+        [Fact]
+        public void JsonSchemaFilesParseAndTheirReferencesResolve()
+        {
+            Models m = Models.Load21();
+            string folder = Models.NewFolder();
+            m.Manager.TargetPath = folder;
+
+            Assert.True(m.Manager.GeneratePSM(PSM.JSON));
+
+            Dictionary<string, JObject> files = Directory.GetFiles(folder, "*.json").ToDictionary(Path.GetFileName, f => JObject.Parse(File.ReadAllText(f)));
+            Assert.Equal(new[] { "DATEXII_3_Common.json", "DATEXII_3_D2Payload.json", "DATEXII_3_Situation.json" }, files.Keys.OrderBy(k => k).ToArray());
+            foreach (JObject file in files.Values)
+            {
+                Assert.Equal("http://json-schema.org/draft-04/schema#", (string)file["$schema"]);
+                foreach (JValue reference in file.Descendants().OfType<JProperty>().Where(p => p.Name == "$ref").Select(p => (JValue)p.Value))
+                {
+                    string[] parts = ((string)reference).Split(new[] { "#/definitions/" }, System.StringSplitOptions.None);
+                    Assert.True(files.ContainsKey(parts[0]), (string)reference);
+                    Assert.NotNull(files[parts[0]]["definitions"][parts[1]]);
+                }
+            }
+
+            JObject situation = (JObject)files["DATEXII_3_Situation.json"]["definitions"]["Situation"];
+            Assert.Equal(new[] { "id", "version", "overallSeverity", "relatedSituation", "situationRecord", "_situationExtension" },
+                ((JObject)situation["properties"]).Properties().Select(p => p.Name).ToArray());
+            Assert.Contains("situationRecord", situation["required"].Values<string>());
+            JObject comment = (JObject)files["DATEXII_3_Situation.json"]["definitions"]["Accident"]["properties"]["comment"];
+            Assert.Equal("array", (string)comment["type"]);
+            Assert.Equal(0, (int)comment["minItems"]);
+            Assert.Equal("DATEXII_3_Common.json#/definitions/String", (string)comment["items"]["$ref"]);
+            Assert.Equal(new[] { "highest", "low", "_extended" }, files["DATEXII_3_Common.json"]["definitions"]["SeverityEnum"]["enum"].Values<string>().ToArray());
+        }
+    }
+}
