@@ -43,6 +43,7 @@ namespace D2Conversion.Tests
         public void WordExportOfAProfileWritesItsPackagesOnly()
         {
             Models m = Models.Load21();
+            m.Class("Accident").attributes[0].generate = false;
             ExportToWord word = new ExportToWord();
             word.LoadConfig();
             StringWriter output = new StringWriter();
@@ -66,6 +67,8 @@ namespace D2Conversion.Tests
             Assert.DoesNotContain("PayloadPublication", document);
             Assert.DoesNotContain("Classes of the package Common", document);
             Assert.DoesNotContain("Data types", document);
+            Assert.False(m.Class("Accident").attributes[0].generate);
+            Assert.True(m.Class("PayloadPublication").generate);
         }
     }
 }

@@ -9,8 +9,8 @@ namespace D2Conversion.Tests
 {
     public class MainWindowTests
     {
-        [Fact]
-        public void MainWindowStartsWithItsResourcesAndReadsConfigXml()
+        // the main window started in a working folder of its own with the Config.xml of the program
+        private static void InWorkingFolder(Action<string> job)
         {
             string folder = Models.NewFolder();
             string previous = Directory.GetCurrentDirectory();
@@ -18,10 +18,29 @@ namespace D2Conversion.Tests
             Directory.SetCurrentDirectory(folder);
             try
             {
-                using (DATEX2_MainDialog dialog = new DATEX2_MainDialog())
+                job(folder);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(previous);
+            }
+        }
+
+        private static DATEX2_MainDialog Start()
+        {
+            DATEX2_MainDialog dialog = new DATEX2_MainDialog();
+            dialog.Show();
+            Application.DoEvents();
+            return dialog;
+        }
+
+        [Fact]
+        public void MainWindowStartsWithItsResourcesAndReadsConfigXml()
+        {
+            InWorkingFolder(folder =>
+            {
+                using (DATEX2_MainDialog dialog = Start())
                 {
-                    dialog.Show();
-                    Application.DoEvents();
 
                     Assert.Equal(new[] { "File", "?" }, dialog.Menu.MenuItems.Cast<MenuItem>().Select(i => i.Text).ToArray());
                     TabControl tabs = (TabControl)dialog.Controls.Find("tabControl", true).Single();
@@ -39,11 +58,30 @@ namespace D2Conversion.Tests
                         Assert.NotNull(((PictureBox)about.Controls.Find("pictureBox1", true).Single()).Image);
                     }
                 }
-            }
-            finally
+            });
+        }
+
+        [Fact]
+        public void OutputPathIsRememberedForTheNextStart()
+        {
+            string outPath = Path.Combine(Models.NewFolder(), "schemas");
+            // each start in its own folder, as each start writes its own log file
+            InWorkingFolder(folder =>
             {
-                Directory.SetCurrentDirectory(previous);
-            }
+                using (DATEX2_MainDialog dialog = Start())
+                {
+                    dialog.Controls.Find("outPath", true).Single().Text = outPath;
+                    dialog.Close();
+                }
+            });
+            D2_Conversion.Properties.Settings.Default.Reload();
+            InWorkingFolder(folder =>
+            {
+                using (DATEX2_MainDialog dialog = Start())
+                {
+                    Assert.Equal(outPath, dialog.Controls.Find("outPath", true).Single().Text);
+                }
+            });
         }
     }
 }

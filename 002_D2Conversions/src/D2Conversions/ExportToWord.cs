@@ -41,12 +41,38 @@ namespace D2_Conversion
         //exports the data dictionary of the packages of the given profile into a new Word document
         public bool Export(UmlModel model, string profileName)
         {
-            Word.Application oWord;
-            Word.Document oDoc;
-
             oSelectedProfile = profiles[profileName];
             oDataTypes.Clear();
             oEnumerations.Clear();
+
+            // the selection of the model is restored after the export
+            List<object> selected = new List<object>();
+            foreach (D2Component component in model.d2Components.Values.OfType<D2Component>())
+            {
+                if (component.generate) selected.Add(component);
+                selected.AddRange(component.attributes.FindAll(a => a.generate));
+                selected.AddRange(component.relations.FindAll(r => r.generate));
+            }
+            try
+            {
+                return ExportDocument(model);
+            }
+            finally
+            {
+                foreach (D2Component component in model.d2Components.Values.OfType<D2Component>())
+                {
+                    component.generate = selected.Contains(component);
+                    component.attributes.ForEach(a => a.generate = selected.Contains(a));
+                    component.relations.ForEach(r => r.generate = selected.Contains(r));
+                }
+            }
+        }
+
+
+        private bool ExportDocument(UmlModel model)
+        {
+            Word.Application oWord;
+            Word.Document oDoc;
 
             // the classes of the profile's packages and what they use are exported
             foreach (D2Class d2Class in model.d2Components.Values)

@@ -951,6 +951,8 @@ namespace D2_Conversion
 					MessageBox.Show("The selected XMI file could not be loaded!",
 						"XMI file error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 					outPath.Text = "";
+					Start.Enabled = false;
+					mainMenu1.MenuItems[0].MenuItems[3].Enabled = false;
 					this.UseWaitCursor = false;
 					return;
 				}
