@@ -157,13 +157,7 @@ namespace D2_Conversion
                 //root elements are placed after the imports
                 foreach (XmlElement xRootElement in rootElements)
                 {
-                    XmlElement xSchemaRoot = xRootElement.OwnerDocument.DocumentElement;
-                    XmlNode xLastImport = null;
-                    foreach (XmlNode xNode in xSchemaRoot.ChildNodes)
-                    {
-                        if (xNode.LocalName == "import") xLastImport = xNode;
-                    }
-                    xSchemaRoot.InsertAfter(xRootElement, xLastImport);
+                    InsertAfterImports(xRootElement);
                 }
 
                 m_log.write("XML Schema output path " + m_targetPath, logLevel.Debug);
@@ -433,16 +427,21 @@ namespace D2_Conversion
             XmlElement xImport = CreateXsElement(ns.file, "import", null);
             xImport.SetAttribute("namespace", uri);
             xImport.SetAttribute("schemaLocation", location);
+            InsertAfterImports(xImport);
+        }
 
+        /// <summary>
+        /// places the element after the imports of its schema, at its start where it has none
+        /// </summary>
+        private void InsertAfterImports(XmlElement xElement)
+        {
+            XmlElement xRoot = xElement.OwnerDocument.DocumentElement;
             XmlNode xLastImport = null;
             foreach (XmlNode xNode in xRoot.ChildNodes)
             {
                 if (xNode.LocalName == "import") xLastImport = xNode;
             }
-            if (xLastImport == null)
-                xRoot.PrependChild(xImport);
-            else
-                xRoot.InsertAfter(xImport, xLastImport);
+            xRoot.InsertAfter(xElement, xLastImport);
         }
 
         private XmlElement CreateXsElement(XmlDocument xSchema, string localName, string name)
