@@ -46,12 +46,12 @@ namespace D2_Conversion
             oEnumerations.Clear();
 
             // the selection of the model is restored after the export
-            List<object> selected = new List<object>();
+            HashSet<object> selected = new HashSet<object>();
             foreach (D2Component component in model.d2Components.Values.OfType<D2Component>())
             {
                 if (component.generate) selected.Add(component);
-                selected.AddRange(component.attributes.FindAll(a => a.generate));
-                selected.AddRange(component.relations.FindAll(r => r.generate));
+                selected.UnionWith(component.attributes.FindAll(a => a.generate));
+                selected.UnionWith(component.relations.FindAll(r => r.generate));
             }
             try
             {
