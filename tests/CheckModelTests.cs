@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
 using D2_Conversion;
 using Xunit;
 
@@ -103,6 +106,26 @@ namespace D2Conversion.Tests
 
             Assert.Contains(m.Dialogs.Messages, s => s.StartsWith("Cyclic loop found: This DATEX II model contains 1 cyclic loops"));
             Assert.Contains(m.LogLines, l => l.Contains("an forbidden cyclic loop found relating class 'Situation'"));
+        }
+
+        [Fact]
+        public void DeadLinksToClassesMissingFromAnXmi11FileAreReported()
+        {
+            string file = Models.ChangedFile("Model11.xml", xmi =>
+            {
+                XmlDocumentFragment dead = xmi.CreateDocumentFragment();
+                dead.InnerXml = "<UML:Generalization xmlns:UML='omg.org/UML1.3' xmi.id='EAID_G_Dead' subtype='EAID_Situation' supertype='EAID_Missing'/>" +
+                    "<UML:Association xmlns:UML='omg.org/UML1.3' xmi.id='EAID_R_Dead'><UML:ModelElement.taggedValue><UML:TaggedValue tag='direction' value='Source -&gt; Destination'/></UML:ModelElement.taggedValue>" +
+                    "<UML:Association.connection><UML:AssociationEnd type='EAID_Missing' multiplicity='1' name='missing'/><UML:AssociationEnd type='EAID_SituationPublication' multiplicity='1'/></UML:Association.connection></UML:Association>";
+                xmi.SelectSingleNode("//*[@xmi.id='EAPK_Sit']/*[local-name()='Namespace.ownedElement']").AppendChild(dead);
+            });
+            Models m = Models.Load(file, true);
+
+            List<string> captions = Models.AnsweringMessageBoxes(DialogResult.OK, () => m.Manager.CheckModel());
+
+            Assert.Contains("Dead links discovered", captions);
+            Assert.Contains(m.LogLines, l => l.EndsWith("a dead link between 'EAID_Missing' and 'SituationPublication' found!"));
+            Assert.Contains(m.LogLines, l => l.EndsWith("a dead inheritance between EAID_Missing and Situation found!"));
         }
 
         [Fact]

@@ -64,6 +64,30 @@ namespace D2Conversion.Tests
         }
 
         [Fact]
+        public void AddedClassesAssociatedInACycleAreNoExtension()
+        {
+            Models m = LoadCompared(xmi =>
+            {
+                XmlElement situation = (XmlElement)xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Situation']", Ns(xmi));
+                XmlNode model = xmi.DocumentElement.FirstChild;
+                // C_A -> C_B -> C_C -> C_A: each class holds the end of the association from the one before it
+                string[] classes = { "A", "B", "C" };
+                for (int i = 0; i < 3; i++)
+                {
+                    XmlDocumentFragment added = xmi.CreateDocumentFragment();
+                    added.InnerXml = "<packagedElement xmlns:xmi='http://schema.omg.org/spec/XMI/2.1' xmi:type='uml:Class' xmi:id='C_" + classes[i] + "' name='" + classes[i] + "' isAbstract='false'>" +
+                        "<ownedAttribute xmi:type='uml:Property' xmi:id='O_" + classes[i] + "' name='x' association='R_" + classes[i] + "'><type xmi:idref='C_" + classes[(i + 2) % 3] + "'/></ownedAttribute></packagedElement>" +
+                        "<packagedElement xmlns:xmi='http://schema.omg.org/spec/XMI/2.1' xmi:type='uml:Association' xmi:id='R_" + classes[i] + "'><ownedEnd xmi:type='uml:Property' xmi:id='END_" + classes[i] + "' name='" + classes[i].ToLower() + "'/></packagedElement>";
+                    situation.AppendChild(added);
+                    model.AppendChild(xmi.CreateElement("UML_Profile_for_DATEX_II", "D2Class", ProfileNs)).Attributes.Append(xmi.CreateAttribute("base_Class")).Value = "C_" + classes[i];
+                }
+            });
+
+            Assert.Equal(ExtensionLevel.LevelC, m.Manager.Umlmodel.extensionLevel);
+            Assert.Contains(m.LogLines, l => l.Contains("Level A compliance check: A Class B that does not belong to an extension has been added to current model"));
+        }
+
+        [Fact]
         public void ModelWhereABaseClassLostAnAttributeIsLevelC()
         {
             Models m = LoadCompared(xmi =>

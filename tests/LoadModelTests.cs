@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Xml;
 using D2_Conversion;
 using Xunit;
 
@@ -71,6 +72,11 @@ namespace D2Conversion.Tests
             Assert.True(comment.upperBoundUnlimited);
             Assert.Same(m.Class("Situation"), comment.Component);
 
+            // each attribute, literal and association has its own kernelModel tagged value
+            Assert.Equal(new[] { true }, m.Class("D2LogicalModel").attributes.Select(a => a.kernelModel).ToArray());
+            Assert.True(m.Class("D2LogicalModel").relations.Single().kernelModel);
+            Assert.False(m.Class("SituationPublication").relations.Single().kernelModel);
+
             D2Relation situation = m.Class("SituationPublication").relations.Single();
             Assert.Equal("situation", situation.role);
             Assert.Equal("EAID_Situation", situation.target);
@@ -80,6 +86,29 @@ namespace D2Conversion.Tests
             D2Enumeration confidentiality = (D2Enumeration)m.Type("ConfidentialityValueEnum");
             Assert.Equal(new[] { "noRestriction", "restrictedToAuthorities" }, confidentiality.d2Litteral.Select(l => l.name).ToArray());
             Assert.True(confidentiality.d2Litteral.All(l => l.generate));
+            Assert.Equal(new[] { true, false }, confidentiality.d2Litteral.Select(l => l.kernelModel).ToArray());
+        }
+
+        [Fact]
+        public void AnExtensionEnumerationOfAnUnknownEnumerationIsReported()
+        {
+            string file = Models.ChangedFile("Model21.xml", xmi =>
+            {
+                XmlNamespaceManager ns = new XmlNamespaceManager(xmi.NameTable);
+                ns.AddNamespace("xmi", "http://schema.omg.org/spec/XMI/2.1");
+                XmlDocumentFragment extension = xmi.CreateDocumentFragment();
+                extension.InnerXml = "<packagedElement xmlns:xmi='http://schema.omg.org/spec/XMI/2.1' xmi:type='uml:Enumeration' xmi:id='E_Ext' name='SeverityExtensionEnum'>" +
+                    "<generalization xmi:type='uml:Generalization' xmi:id='G_EExt' general='E_Missing'/></packagedElement>" +
+                    "<UML_Profile_for_DATEX_II:D2Enumeration xmlns:UML_Profile_for_DATEX_II='http://www.sparxsystems.com/profiles/UML_Profile_for_DATEX_II/1.0' base_Enumeration='E_Ext' definition='More severities.'/>" +
+                    "<UML_Profile_for_DATEX_II:D2LevelBExtension xmlns:UML_Profile_for_DATEX_II='http://www.sparxsystems.com/profiles/UML_Profile_for_DATEX_II/1.0' base_Generalization='G_EExt'/>";
+                xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Common']", ns).AppendChild(extension.FirstChild);
+                xmi.DocumentElement.FirstChild.AppendChild(extension);
+            });
+
+            Models m = Models.Load(file, false);
+
+            Assert.True(((D2Enumeration)m.Type("SeverityExtensionEnum")).isExtension);
+            Assert.Contains(m.LogLines, l => l.Contains("[Warning]") && l.EndsWith("Found unknown generalization on enumeration SeverityExtensionEnum"));
         }
 
         [Fact]

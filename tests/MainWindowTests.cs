@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -57,6 +58,28 @@ namespace D2Conversion.Tests
                         about.Show();
                         Assert.NotNull(((PictureBox)about.Controls.Find("pictureBox1", true).Single()).Image);
                     }
+                }
+            });
+        }
+
+        [Fact]
+        public void StartStopsWhenTheMissingOutputFolderIsNotToBeCreated()
+        {
+            InWorkingFolder(folder =>
+            {
+                using (DATEX2_MainDialog dialog = Start())
+                {
+                    dialog.m_conversionManager.XMIFile = Models.DataFile("Model21.xml");
+                    dialog.m_conversionManager.LoadModel();
+                    dialog.Controls.Find("XMI_file", true).Single().Text = Models.DataFile("Model21.xml");
+                    string outPath = Path.Combine(folder, "schemas");
+                    dialog.Controls.Find("outPath", true).Single().Text = outPath;
+
+                    List<string> captions = Models.AnsweringMessageBoxes(DialogResult.No, () => ((Button)dialog.Controls.Find("Start", true).Single()).PerformClick());
+
+                    Assert.Equal(new[] { "Output folder not found" }, captions);
+                    Assert.False(Directory.Exists(outPath));
+                    Assert.DoesNotContain("Start generating schema", dialog.Controls.Find("txtLog", true).Single().Text);
                 }
             });
         }

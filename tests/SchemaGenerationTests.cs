@@ -56,6 +56,23 @@ namespace D2Conversion.Tests
             return doc;
         }
 
+        // the JSON Schema files of a folder, each reference resolved in them
+        private static Dictionary<string, JObject> JsonFiles(string folder)
+        {
+            Dictionary<string, JObject> files = Directory.GetFiles(folder, "*.json").ToDictionary(Path.GetFileName, f => JObject.Parse(File.ReadAllText(f)));
+            foreach (JObject file in files.Values)
+            {
+                Assert.Equal("http://json-schema.org/draft-04/schema#", (string)file["$schema"]);
+                foreach (JValue reference in file.Descendants().OfType<JProperty>().Where(p => p.Name == "$ref").Select(p => (JValue)p.Value))
+                {
+                    string[] parts = ((string)reference).Split(new[] { "#/definitions/" }, System.StringSplitOptions.None);
+                    Assert.True(files.ContainsKey(parts[0]), (string)reference);
+                    Assert.NotNull(files[parts[0]]["definitions"][parts[1]]);
+                }
+            }
+            return files;
+        }
+
         [Fact]
         public void Xmi21ModelGivesSchemasThatCompileAndValidateAnInstance()
         {
@@ -144,18 +161,8 @@ namespace D2Conversion.Tests
 
             Assert.True(m.Manager.GeneratePSM(PSM.JSON));
 
-            Dictionary<string, JObject> files = Directory.GetFiles(folder, "*.json").ToDictionary(Path.GetFileName, f => JObject.Parse(File.ReadAllText(f)));
+            Dictionary<string, JObject> files = JsonFiles(folder);
             Assert.Equal(new[] { "DATEXII_3_Common.json", "DATEXII_3_D2Payload.json", "DATEXII_3_Situation.json" }, files.Keys.OrderBy(k => k).ToArray());
-            foreach (JObject file in files.Values)
-            {
-                Assert.Equal("http://json-schema.org/draft-04/schema#", (string)file["$schema"]);
-                foreach (JValue reference in file.Descendants().OfType<JProperty>().Where(p => p.Name == "$ref").Select(p => (JValue)p.Value))
-                {
-                    string[] parts = ((string)reference).Split(new[] { "#/definitions/" }, System.StringSplitOptions.None);
-                    Assert.True(files.ContainsKey(parts[0]), (string)reference);
-                    Assert.NotNull(files[parts[0]]["definitions"][parts[1]]);
-                }
-            }
 
             JObject situation = (JObject)files["DATEXII_3_Situation.json"]["definitions"]["Situation"];
             Assert.Equal(new[] { "id", "version", "overallSeverity", "relatedSituation", "situationRecord", "_situationExtension" },
@@ -166,6 +173,58 @@ namespace D2Conversion.Tests
             Assert.Equal(0, (int)comment["minItems"]);
             Assert.Equal("DATEXII_3_Common.json#/definitions/String", (string)comment["items"]["$ref"]);
             Assert.Equal(new[] { "highest", "low", "_extended" }, files["DATEXII_3_Common.json"]["definitions"]["SeverityEnum"]["enum"].Values<string>().ToArray());
+        }
+
+        [Fact]
+        public void JsonSchemaOfClassesReferringToEachOtherAcrossNamespaces()
+        {
+            Models m = Models.Load21();
+            // records refer back to their situation
+            D2Relation back = new D2Relation();
+            back.role = "situation";
+            back.target = "C_Situation";
+            back.generate = true;
+            back.upperBoundUnlimited = true;
+            m.Class("SituationRecord").relations.Add(back);
+            // an accident of the common namespace is a record of the situation namespace,
+            // a publication of the common namespace has qualified situations of the situation namespace
+            foreach (D2Component moved in new[] { m.Class("Accident"), m.Class("SituationPublication") })
+            {
+                moved.package.classes.Remove(moved);
+                moved.package = m.Manager.Umlmodel.packages[1];
+                moved.package.classes.Add(moved);
+            }
+            m.Class("SituationPublication").relations[0].qualifier = "index";
+            string folder = Models.NewFolder();
+            m.Manager.TargetPath = folder;
+
+            Assert.True(m.Manager.GeneratePSM(PSM.JSON));
+
+            Assert.DoesNotContain(m.Dialogs.Messages, s => s.StartsWith("Conversion error"));
+            Dictionary<string, JObject> files = JsonFiles(folder);
+            Assert.NotNull(files["DATEXII_3_Common.json"]["definitions"]["Accident"]);
+            Assert.Null(files["DATEXII_3_Common.json"]["definitions"]["SituationRecord"]);
+            JObject situations = (JObject)files["DATEXII_3_Common.json"]["definitions"]["SituationPublication"]["properties"]["situation"];
+            Assert.Equal("array", (string)situations["type"]);
+            Assert.Null(situations["$ref"]);
+            Assert.Equal("DATEXII_3_Common.json#/definitions/_Situation", (string)situations["items"]["$ref"]);
+        }
+
+        [Fact]
+        public void AClassThatFailsStopsTheConversionBeforeAnyFileIsWritten()
+        {
+            Models m = Models.Load21();
+            // a generalization to a class that is not in the model, on a class with subclasses, with the selection on
+            m.Class("SituationRecord").SuperD2Component = "C_Missing";
+            m.Manager.selectionFeature = true;
+            string folder = Models.NewFolder();
+            m.Manager.TargetPath = folder;
+
+            Assert.False(m.Manager.GeneratePSM(PSM.XMLSchema));
+            Assert.False(m.Manager.GeneratePSM(PSM.JSON));
+
+            Assert.Equal(2, m.Dialogs.Messages.Count(s => s == "Conversion error: An error occured while transforming the classes."));
+            Assert.Empty(Directory.GetFiles(folder));
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
 using D2_Conversion;
 using Xunit;
 
@@ -93,6 +95,38 @@ namespace D2Conversion.Tests
                 if (t.name == name) return t;
             }
             throw new KeyNotFoundException(name);
+        }
+
+        // a copy of a test model changed by change
+        public static string ChangedFile(string name, Action<XmlDocument> change)
+        {
+            XmlDocument xmi = new XmlDocument();
+            xmi.Load(DataFile(name));
+            change(xmi);
+            string file = Path.Combine(NewFolder(), name);
+            xmi.Save(file);
+            return file;
+        }
+
+        // answers each message box that job shows with answer; returns their captions
+        public static List<string> AnsweringMessageBoxes(DialogResult answer, Action job)
+        {
+            List<string> captions = new List<string>();
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        captions.Add(box.Text);
+                        box.DialogResult = answer;
+                    }
+                };
+                timer.Start();
+                job();
+            }
+            return captions;
         }
 
         public static string NewFolder()

@@ -170,6 +170,12 @@ namespace D2_Conversion
                         e.Cancel = true;
                         txtNewLowerBound.SelectAll();
                     }
+                    int newUpperBound;
+                    if (Int32.TryParse(txtNewUpperBound.Text, out newUpperBound) && newLowerBound > newUpperBound)
+                    {
+                        e.Cancel = true;
+                        txtNewLowerBound.SelectAll();
+                    }
                 }
                 else
                 {

@@ -206,6 +206,7 @@ namespace D2_Conversion
             {
                 relation.generate = true;
                 D2Component target = (D2Component)model.d2Components[relation.target];
+                if (target.generate) continue;
                 target.generate = true;
                 SetGenerateOnComponent(model, target);
             }

@@ -143,7 +143,9 @@ namespace D2_Conversion
 
                 max = m_Umlmodel.packages.Count;
                 //Generation process starts here
-                bErrorOccured = GeneratePackage(m_Umlmodel.rootPackage);
+                bErrorOccured = !GeneratePackage(m_Umlmodel.rootPackage);
+                if (bErrorOccured)
+                    return false;
 
                 if (!selectionFeature)
                 {
@@ -273,7 +275,8 @@ namespace D2_Conversion
                             {
                                 JObject defInstance =(JObject)xSchema.ExtensionData["definitions"];
 
-                                this.GenerateD2Component((D2Component)paClass, defInstance);
+                                if (!this.GenerateD2Component((D2Component)paClass, defInstance))
+                                    return false;
                             }
                         }
                     }
@@ -281,7 +284,8 @@ namespace D2_Conversion
             
             foreach (D2Package paPackage in package.packages)
             {
-                this.GeneratePackage(paPackage);
+                if (!this.GeneratePackage(paPackage))
+                    return false;
             }
             step++;
             this.doProgress((int)((float)step / (float)max * 100), state.conversion);
@@ -359,6 +363,7 @@ namespace D2_Conversion
                 xElement.Type = JSchemaType.Object;
 
                 xList.Add(d2Comp.name, xElement);
+                d2Comp.isGenerated = true;
 
                 CheckAndCreateID(d2Comp, xElement);
                 if (showComments)
@@ -376,7 +381,8 @@ namespace D2_Conversion
                         {
                             if (d2Sub is D2Component)
                             {
-                                GenerateD2Component((D2Component)d2Sub, xList);
+                                if (!GenerateD2Component((D2Component)d2Sub, (JObject)GetJsonDocFromNamespace(d2Sub.package.Namespace).ExtensionData["definitions"]))
+                                    return false;
                             }
                         }
 
@@ -552,7 +558,8 @@ namespace D2_Conversion
                                     {
                                         JSchema targetDoc = GetJsonDocFromNamespace(target.package.Namespace);
                                         JObject definitions = (JObject)targetDoc.ExtensionData["definitions"];
-                                        GenerateD2Component((D2Component)target, definitions);
+                                        if (!GenerateD2Component((D2Component)target, definitions))
+                                            return -1;
                                     }
                                 }
 
@@ -578,9 +585,11 @@ namespace D2_Conversion
                                     string tn = "";
                                     doQualifierRules(d2Comp, target, relation, xList, orderSeq, ref tn);
 
-                                    xElement.ExtensionData.Add("$ref", target.package.Namespace.schemaFileName + ".json#/definitions/" + tn);
+                                    JSchema typeReference = new JSchema();
+                                    typeReference.ExtensionData.Add("$ref", d2Comp.package.Namespace.schemaFileName + ".json#/definitions/" + tn);
                                     xElement.Type = JSchemaType.Array;
                                     xElement.MinimumItems = 0;
+                                    xElement.Items.Add(typeReference);
 
 
                                 }
@@ -695,7 +704,8 @@ namespace D2_Conversion
                                     {
                                         JSchema targetDoc = GetJsonDocFromNamespace(target.package.Namespace);
                                         JObject definitions = (JObject)targetDoc.ExtensionData["definitions"];
-                                        GenerateD2Component((D2Component)target, definitions);
+                                        if (!GenerateD2Component((D2Component)target, definitions))
+                                            return -1;
                                     }
                                 }
                                 JSchema xElement = new JSchema();
@@ -720,7 +730,7 @@ namespace D2_Conversion
                                     doQualifierRules(d2Comp, target, relation, xList, orderSeq, ref tn);
                                     JSchema typeReference = new JSchema();
 
-                                    typeReference.ExtensionData.Add("$ref", target.package.Namespace.schemaFileName + ".json#/definitions/" + tn);
+                                    typeReference.ExtensionData.Add("$ref", d2Comp.package.Namespace.schemaFileName + ".json#/definitions/" + tn);
 
                                     xElement.MinimumItems = 0;
                                     xElement.Type = JSchemaType.Array;

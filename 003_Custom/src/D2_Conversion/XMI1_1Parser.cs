@@ -98,8 +98,12 @@ namespace D2_Conversion
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                m_log.write("Error while loading the XMI file. " + ex.Message,logLevel.Error);
+                MessageBox.Show("Error while loading the XMI file. Conversion cancelled",
+                    "Load Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return null;
             }
             nodeList = xDoc.SelectNodes("//UML:Package", m_xNS);
             max = nodeList.Count;
@@ -336,7 +340,7 @@ namespace D2_Conversion
                 litteral.generate = true;
                 litteral.name = node.Attributes.GetNamedItem("name").Value.ToString();
                 xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'kernelModel']";
-                xmlNodeClass = GetElement(xPath, xNode, litteral.name, "kernelModel");
+                xmlNodeClass = GetElement(xPath, node, litteral.name, "kernelModel");
                 if (xmlNodeClass != null)
                 {
                     if (xmlNodeClass.Attributes.GetNamedItem("value").InnerText == "yes")
@@ -610,7 +614,7 @@ namespace D2_Conversion
                 attribute.Component = parentClass;
                 attribute.name = node.Attributes.GetNamedItem("name").Value.ToString();
                 xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'kernelModel']";
-                xmlNodeClass = GetElement(xPath, xNode, attribute.name, "kernelModel");
+                xmlNodeClass = GetElement(xPath, node, attribute.name, "kernelModel");
                 if (xmlNodeClass != null)
                 {
                     if (xmlNodeClass.Attributes.GetNamedItem("value").InnerText == "yes")
@@ -849,7 +853,7 @@ namespace D2_Conversion
                 #region load the kernelModel
                 //now get the kernelModel for the given class
                 xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'kernelModel']";
-                xmlNodeClass = GetElement(xPath, xNode, relation.role, "kernelModel");
+                xmlNodeClass = GetElement(xPath, node, relation.role, "kernelModel");
 
                 if (xmlNodeClass != null)
                 {
@@ -1333,8 +1337,8 @@ namespace D2_Conversion
                                                     sourceClassID + "']", m_xNS);
                                 classElement = (XmlElement)xDoc.DocumentElement.SelectSingleNode("//UML:Class[@xmi.id = '" +
                                                     targetClassID + "']", m_xNS);
-                                message = "a dead link between '" + tmpClassElement.Attributes.GetNamedItem("name").InnerText+"' and '";
-                                message += classElement.Attributes.GetNamedItem("name").InnerText + "' found!";
+                                message = "a dead link between '" + (tmpClassElement != null ? tmpClassElement.Attributes.GetNamedItem("name").InnerText : sourceClassID) + "' and '";
+                                message += (classElement != null ? classElement.Attributes.GetNamedItem("name").InnerText : targetClassID) + "' found!";
                                 m_log.write(message,logLevel.Warning);
                                 controlVar += 1;
                             }
@@ -1358,8 +1362,8 @@ namespace D2_Conversion
                                             sourceClassID + "']", m_xNS);
                         classElement = (XmlElement)xDoc.DocumentElement.SelectSingleNode("//UML:Class[@xmi.id = '" +
                                             targetClassID + "']", m_xNS);
-                        message = "a dead inheritance between " + tmpClassElement.Attributes.GetNamedItem("name").InnerText+" and ";
-                        message += classElement.Attributes.GetNamedItem("name").InnerText + " found!";
+                        message = "a dead inheritance between " + (tmpClassElement != null ? tmpClassElement.Attributes.GetNamedItem("name").InnerText : sourceClassID) + " and ";
+                        message += (classElement != null ? classElement.Attributes.GetNamedItem("name").InnerText : targetClassID) + " found!";
                         m_log.write(message, logLevel.Warning);
                         controlVar += 1;
                     }

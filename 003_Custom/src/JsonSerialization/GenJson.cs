@@ -216,9 +216,9 @@ namespace D2_Conversion
                         style2.InnerXml = style2.InnerXml.Remove(startIndex, endIndex - startIndex + 1);
                         if (originalSplVal.Contains(hideString))
                         {
-                            int hideStr = style2.InnerXml.IndexOf(hideString);
-                            int attrList = style2.InnerXml.IndexOf(":", startIndex);
-                            originalSplVal = originalSplVal.Remove(hideStr, attrList - hideStr + 1);
+                            int hideStr = originalSplVal.IndexOf(hideString);
+                            int attrList = originalSplVal.IndexOf(":", hideStr);
+                            originalSplVal = attrList < 0 ? originalSplVal.Substring(0, hideStr).TrimEnd(':') : originalSplVal.Remove(hideStr, attrList - hideStr + 1);
                             style2.InnerXml += originalSplVal + ":" + hideString + hideStringAttr + ";";
                         }
                         else

@@ -36,17 +36,18 @@ namespace D2_Conversion
             m_indexFile = new StreamWriter(Path.Combine(m_path, file));
 
             m_indexFile.WriteLine(".. toctree::");
-            m_indexFile.WriteLine(":maxdepth: 3");
+            m_indexFile.WriteLine("   :maxdepth: 3");
+            m_indexFile.WriteLine();
         }
 
         private void AddIndexItem(string index)
         {
-            m_indexFile.WriteLine(index);
+            m_indexFile.WriteLine("   " + index);
         }
 
         private void AddIndexItem(D2Package package, string path)
         {
-            string p = path.Replace("\\","/");
+            string p = Path.Combine(path, package.name).Replace("\\","/");
             AddIndexItem(p + "/" + package.name);
         }
 
@@ -87,7 +88,7 @@ namespace D2_Conversion
                     AddSubHeading(file2, "Packages");
                     foreach (D2Package p in package.packages)
                     {
-                        file2.WriteLine("*" + GetPackageReference(p));
+                        file2.WriteLine("* " + GetPackageReference(p));
                         ExportPackage(p, Path.Combine(parentPath, package.name));
                     }
                 }
@@ -97,7 +98,7 @@ namespace D2_Conversion
                     AddSubHeading(file2, "Classes");
                     foreach (D2Component c in package.classes.OfType<D2Component>())
                     {
-                        file2.WriteLine("*" + c.name);
+                        file2.WriteLine("* " + c.name);
                         ExportClass(c, Path.Combine(parentPath, package.name, c.name));
                     }
                 }
@@ -136,7 +137,7 @@ namespace D2_Conversion
                     AddSubHeading(file2, "Attributes");
                     foreach (D2Attribute a in d2Component.attributes)
                     {
-                        file2.WriteLine("*" + a.name);
+                        file2.WriteLine("* " + a.name);
                     }
                 }
 
@@ -146,7 +147,7 @@ namespace D2_Conversion
                     foreach (D2Relation r in d2Component.relations)
                     {
                         if(!string.IsNullOrEmpty(r.role))
-                            file2.WriteLine("*" + r.role);
+                            file2.WriteLine("* " + r.role);
                     }
                 }
 
@@ -156,33 +157,37 @@ namespace D2_Conversion
 
         private string GetPackageReference(D2Package package)
         {
-            return "':ref:'" + BuildPackageName(package);
+            return ":ref:`" + BuildPackageName(package) + "`";
         }
 
         private void AddPackageLabel(StreamWriter file, D2Package package)
         {
-            file.WriteLine(".. _" + BuildPackageName(package));
+            file.WriteLine(".. _" + BuildPackageName(package) + ":");
         }
 
         private void AddLabel(StreamWriter file, string label)
         {
-            file.WriteLine(".. _" + label);
+            file.WriteLine(".. _" + label + ":");
         }
 
         private void AddHeading(StreamWriter file, string heading)
         {
             string s = new string('=',heading.Length);
+            file.WriteLine();
             file.WriteLine(s);
             file.WriteLine(heading);
             file.WriteLine(s);
+            file.WriteLine();
         }
 
         private void AddSubHeading(StreamWriter file, string heading)
         {
             string s = new string('-', heading.Length);
+            file.WriteLine();
             file.WriteLine(s);
             file.WriteLine(heading);
             file.WriteLine(s);
+            file.WriteLine();
         }
 
         private string BuildPackageName(D2Package d2package)

@@ -275,7 +275,8 @@ namespace D2_Conversion
     // Generate Schema
     public bool GenerateSchema()
     {
-      CheckModel();
+      if (!CheckModel())
+        return false;
       ClearIsGenerated();
 
       this.m_log.write("Start generating schema.. ", logLevel.error);

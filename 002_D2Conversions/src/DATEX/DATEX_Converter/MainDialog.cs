@@ -1213,6 +1213,10 @@ namespace D2_Conversion
 							}
 						}
 					}
+					else
+					{
+						return;
+					}
 				}
 
 				PackConProg.Value = 0;

@@ -60,7 +60,7 @@ namespace D2_Conversion
                         d2Attributes.Sort(new D2AttributeComparer());
                         foreach (D2Attribute d2Attribute in d2Attributes)
                         {
-                            if (d2Component.generate)
+                            if (d2Attribute.generate)
                             {
                                
                                 

@@ -480,8 +480,12 @@ namespace D2_Conversion
             }
         }
 
-        private bool IsExtension(D2Class d2Class, D2Class parent, UmlModel model)
+        private bool IsExtension(D2Class d2Class, D2Class parent, UmlModel model, HashSet<D2Class> visited = null)
         {
+            //each class is looked at once, so that cycles of relations end
+            if (visited == null) visited = new HashSet<D2Class>();
+            if (!visited.Add(d2Class)) return false;
+
             if (d2Class is D2Component)
             {
                 D2Component component = (D2Component)d2Class;
@@ -498,7 +502,7 @@ namespace D2_Conversion
                     if (relatedD2Class == parent)
                         continue;
 
-                    if (IsExtension(relatedD2Class, d2Class, model)) //checks the related object for other relations that is an extension
+                    if (IsExtension(relatedD2Class, d2Class, model, visited)) //checks the related object for other relations that is an extension
                     {
                         return true;
                     }
@@ -508,7 +512,7 @@ namespace D2_Conversion
             //Checks if generalization is involved in an extension
             if (d2Class.SuperD2ComponentObject != null && d2Class.SuperD2ComponentObject != parent)
             {
-                if (IsExtension(d2Class.SuperD2ComponentObject, d2Class, model))
+                if (IsExtension(d2Class.SuperD2ComponentObject, d2Class, model, visited))
                     return true;
             }
 

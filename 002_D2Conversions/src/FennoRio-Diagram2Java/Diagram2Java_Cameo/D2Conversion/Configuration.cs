@@ -37,6 +37,7 @@ namespace D2_Conversion
             catch
             {
                 m_dialogService.ShowMessageBox("The configuration file for this Application could not be read!", "Load Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return config;
             }
 
             XmlElement xmlElem;

@@ -75,6 +75,7 @@ namespace D2_Conversion
 
                 if (!Int32.TryParse(txtNewLowerBound.Text, out newLowerBound)
                     || newLowerBound < relation.lowerBound
+                    || (Int32.TryParse(txtNewUpperBound.Text, out int newUpperBound) && newLowerBound > newUpperBound)
                     || (newLowerBound > relation.upperBound && !relation.upperBoundUnlimited))
                 {
                     e.Cancel = true;

@@ -159,11 +159,11 @@ namespace D2_Conversion
     {
         public int Compare(D2Relation x, D2Relation y)
         {
-            // an empty role sorts first
-            if (x.role == "" || x.role == null) return -1;
+            if (x == y) return 0;
 			int result = x.Component.name.CompareTo(y.Component.name);
 			if ( result == 0 )
-			   return x.role.CompareTo(y.role);
+			   // an empty role sorts first
+			   return string.Compare(x.role, y.role);
 			else
 				return result;
         }
@@ -175,7 +175,7 @@ namespace D2_Conversion
         {
             if (x == y) return 0;
             // an empty role sorts first
-            if (x.role == "" || x.role == null) return -1;
+            if (x.role == "" || x.role == null) return string.IsNullOrEmpty(y.role) ? 0 : -1;
             // the result is sorted on role only!
             return x.role.CompareTo(y.role);
         }

@@ -473,6 +473,11 @@ namespace D2_Conversion
                 {
                     D2Enumeration myEnumeration = (D2Enumeration)Type;
                     if (myEnumeration.isExtension) {
+                        if (!p_model.d2Types.ContainsKey(myEnumeration.SuperD2Enum))
+                        {
+                            m_log.write("Found unknown generalization on enumeration " + myEnumeration.name, logLevel.Warning);
+                            continue;
+                        }
                         D2Enumeration parent = (D2Enumeration)p_model.d2Types[myEnumeration.SuperD2Enum];
                         myEnumeration.superD2EnumObject = parent;
                         parent.isExtended = true;
@@ -928,7 +933,7 @@ namespace D2_Conversion
                     bool generateParent = CheckRecursiveIfClassIsUsed(_component);
                     _component.generate = generateParent;
 
-                    if(_component.SuperD2Component != null)
+                    if(_component.SuperD2Component != null && model.d2Components.ContainsKey(_component.SuperD2Component))
                     {
                         D2Class parent = model.d2Components[_component.SuperD2Component];
                         parent.generate = CheckRecursiveIfClassIsUsed(parent);

@@ -145,7 +145,8 @@ namespace D2_Conversion
 
                 max = m_Umlmodel.packages.Count;
                 //Generation process starts here
-                GeneratePackage(m_Umlmodel.rootPackage);
+                if (!GeneratePackage(m_Umlmodel.rootPackage))
+                    return false;
 
                 if (!selectionFeature)
                 {
@@ -229,7 +230,8 @@ namespace D2_Conversion
                     {
                         if (paClass is D2Component)
                         {
-                            this.GenerateD2Component((D2Component)paClass, package.Namespace);
+                            if (!this.GenerateD2Component((D2Component)paClass, package.Namespace))
+                                return false;
                         }
                         if (paClass is D2ExternalComponent)
                         {
@@ -241,7 +243,8 @@ namespace D2_Conversion
 
             foreach (D2Package paPackage in package.packages)
             {
-                this.GeneratePackage(paPackage);
+                if (!this.GeneratePackage(paPackage))
+                    return false;
             }
             step++;
             this.doProgress((int)((float)step / (float)max * 100), state.conversion);
@@ -292,7 +295,8 @@ namespace D2_Conversion
                     D2Class d2Sub = m_Umlmodel.d2Components[d2Comp.SuperD2Component];
                     if (!d2Sub.isGenerated && d2Sub is D2Component)
                     {
-                        GenerateD2Component((D2Component)d2Sub, d2Sub.package.Namespace);
+                        if (!GenerateD2Component((D2Component)d2Sub, d2Sub.package.Namespace))
+                            return false;
                     }
                     XmlElement xComplexContent = CreateXsElement(xSchema, "complexContent", null);
                     xContent = CreateXsElement(xSchema, "extension", null);
@@ -512,7 +516,8 @@ namespace D2_Conversion
                 //generate classes that are missing
                 if (!target.isGenerated && target is D2Component)
                 {
-                    GenerateD2Component((D2Component)target, target.package.Namespace);
+                    if (!GenerateD2Component((D2Component)target, target.package.Namespace))
+                        return -1;
                 }
 
                 createdElements++;
