@@ -16,11 +16,7 @@ namespace D2Conversion.Tests
             Models baseModel = Models.Load21();
             baseModel.Manager.SerializeUmlModelAsSelection(baseModel.Manager.Umlmodel).Save(Path.Combine(folder, "LevelAModel3.sbm"));
 
-            XmlDocument xmi = new XmlDocument();
-            xmi.Load(Models.DataFile("Model21.xml"));
-            change(xmi);
-            string file = Path.Combine(folder, "Model.xml");
-            xmi.Save(file);
+            string file = Models.ChangedFile("Model21.xml", change);
 
             Models m = new Models();
             Configuration config = new ConfigurationManager(m.Dialogs).Load();
