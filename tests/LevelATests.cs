@@ -25,13 +25,6 @@ namespace D2Conversion.Tests
             return Models.Load(file, false, config);
         }
 
-        private static XmlNamespaceManager Ns(XmlDocument xmi)
-        {
-            XmlNamespaceManager ns = new XmlNamespaceManager(xmi.NameTable);
-            ns.AddNamespace("xmi", "http://schema.omg.org/spec/XMI/2.1");
-            return ns;
-        }
-
         [Fact]
         public void UnchangedModelIsLevelA()
         {
@@ -46,7 +39,7 @@ namespace D2Conversion.Tests
         {
             Models m = LoadCompared(xmi =>
             {
-                XmlElement situation = (XmlElement)xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Situation']", Ns(xmi));
+                XmlElement situation = (XmlElement)xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Situation']", Models.Ns(xmi));
                 XmlDocumentFragment extension = xmi.CreateDocumentFragment();
                 extension.InnerXml = "<packagedElement xmlns:xmi='http://schema.omg.org/spec/XMI/2.1' xmi:type='uml:Class' xmi:id='C_Ext' name='AccidentExtension' isAbstract='false'>" +
                     "<generalization xmi:type='uml:Generalization' xmi:id='G_Ext' general='C_Accident'/></packagedElement>";
@@ -64,7 +57,7 @@ namespace D2Conversion.Tests
         {
             Models m = LoadCompared(xmi =>
             {
-                XmlElement situation = (XmlElement)xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Situation']", Ns(xmi));
+                XmlElement situation = (XmlElement)xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Situation']", Models.Ns(xmi));
                 XmlNode model = xmi.DocumentElement.FirstChild;
                 // C_A -> C_B -> C_C -> C_A: each class holds the end of the association from the one before it
                 string[] classes = { "A", "B", "C" };
@@ -88,7 +81,7 @@ namespace D2Conversion.Tests
         {
             Models m = LoadCompared(xmi =>
             {
-                XmlNode comment = xmi.SelectSingleNode("//ownedAttribute[@xmi:id='A_Comment']", Ns(xmi));
+                XmlNode comment = xmi.SelectSingleNode("//ownedAttribute[@xmi:id='A_Comment']", Models.Ns(xmi));
                 comment.ParentNode.RemoveChild(comment);
             });
 

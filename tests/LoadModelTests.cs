@@ -94,14 +94,12 @@ namespace D2Conversion.Tests
         {
             string file = Models.ChangedFile("Model21.xml", xmi =>
             {
-                XmlNamespaceManager ns = new XmlNamespaceManager(xmi.NameTable);
-                ns.AddNamespace("xmi", "http://schema.omg.org/spec/XMI/2.1");
                 XmlDocumentFragment extension = xmi.CreateDocumentFragment();
                 extension.InnerXml = "<packagedElement xmlns:xmi='http://schema.omg.org/spec/XMI/2.1' xmi:type='uml:Enumeration' xmi:id='E_Ext' name='SeverityExtensionEnum'>" +
                     "<generalization xmi:type='uml:Generalization' xmi:id='G_EExt' general='E_Missing'/></packagedElement>" +
                     "<UML_Profile_for_DATEX_II:D2Enumeration xmlns:UML_Profile_for_DATEX_II='http://www.sparxsystems.com/profiles/UML_Profile_for_DATEX_II/1.0' base_Enumeration='E_Ext' definition='More severities.'/>" +
                     "<UML_Profile_for_DATEX_II:D2LevelBExtension xmlns:UML_Profile_for_DATEX_II='http://www.sparxsystems.com/profiles/UML_Profile_for_DATEX_II/1.0' base_Generalization='G_EExt'/>";
-                xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Common']", ns).AppendChild(extension.FirstChild);
+                xmi.SelectSingleNode("//packagedElement[@xmi:id='P_Common']", Models.Ns(xmi)).AppendChild(extension.FirstChild);
                 xmi.DocumentElement.FirstChild.AppendChild(extension);
             });
 

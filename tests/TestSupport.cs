@@ -108,6 +108,14 @@ namespace D2Conversion.Tests
             return file;
         }
 
+        // the prefix xmi of the XMI 2.1 test model, for XPath
+        public static XmlNamespaceManager Ns(XmlDocument xmi)
+        {
+            XmlNamespaceManager ns = new XmlNamespaceManager(xmi.NameTable);
+            ns.AddNamespace("xmi", "http://schema.omg.org/spec/XMI/2.1");
+            return ns;
+        }
+
         // answers each message box that job shows with answer; returns their captions
         public static List<string> AnsweringMessageBoxes(DialogResult answer, Action job)
         {
