@@ -17,9 +17,11 @@ namespace D2_Conversion
         public D2Package rootPackage;
 
         [XmlElement("dataTypes")]
+        [XmlIgnore]
         public SortedList<string, D2Type> d2Types;
         public List<D2Package> packages;
 
+        [XmlIgnore]
         public SortedList<String, D2Class> d2Components;
         public ExtensionLevel extensionLevel;
 
@@ -31,6 +33,7 @@ namespace D2_Conversion
         public string profileName;
         public string profileVersion;
 
+        [XmlIgnore]
         public SortedList<string, Namespace> namespaces;
 
 		public UmlModel() {
