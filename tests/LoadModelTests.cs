@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Serialization;
 using D2_Conversion;
 using Xunit;
 
@@ -87,6 +88,20 @@ namespace D2Conversion.Tests
             Assert.Equal(new[] { "noRestriction", "restrictedToAuthorities" }, confidentiality.d2Litteral.Select(l => l.name).ToArray());
             Assert.True(confidentiality.d2Litteral.All(l => l.generate));
             Assert.Equal(new[] { true, false }, confidentiality.d2Litteral.Select(l => l.kernelModel).ToArray());
+        }
+
+        [Fact]
+        public void TheLoadedModelGoesThroughAnXmlSerializerAndBack()
+        {
+            UmlModel model = Models.Load21().Manager.Umlmodel;
+            XmlSerializer serializer = new XmlSerializer(typeof(UmlModel));
+            StringWriter text = new StringWriter();
+
+            serializer.Serialize(text, model);
+            UmlModel back = (UmlModel)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.Equal(model.packages.Select(p => p.name), back.packages.Select(p => p.name));
+            Assert.Equal(model.extensionLevel, back.extensionLevel);
         }
 
         [Fact]
