@@ -119,7 +119,7 @@ namespace D2_Conversion
             Regex r = new Regex("[0-9]?.[0-9]?");
 
             string strVersion = Application.ProductVersion;
-            string[] verSplit =((string)strVersion).Split(new char[] { '.' });
+            string[] verSplit =strVersion.Split(new char[] { '.' });
 
             m_Product.Text = Application.ProductName + "\n\n" + 
                 "Version " + r.Match(strVersion).Value + 

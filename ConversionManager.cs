@@ -1319,8 +1319,7 @@ namespace D2_Conversion
             }
             catch (Exception exc)
             {
-                String New2 = exc.ToString();
-                Log.write(New2, logLevel.Error);
+                Log.write(exc.ToString(), logLevel.Error);
                 return null;
             }
         }
@@ -1345,8 +1344,7 @@ namespace D2_Conversion
             }
             catch (Exception exc)
             {
-                String New2 = exc.ToString();
-                Log.write(New2, logLevel.Error);
+                Log.write(exc.ToString(), logLevel.Error);
                 return null;
             }
         }

@@ -171,8 +171,6 @@ namespace D2_Conversion
                     {
 
                         //sort definitions alphabetically
-                        var xLi2 = xLi.Children();
-
                         IEnumerable<KeyValuePair<string, JToken>> moop = from KeyValuePair<string, JToken> p in xLi
                                                                                 let key = p.Key
                                                                                 orderby key
@@ -1226,7 +1224,7 @@ namespace D2_Conversion
 
                     try
                     {
-                        columnTO.nr = Convert.ToInt32(pals.order);
+                        columnTO.nr = pals.order;
                         columnTO.cElem = xEnum;
                     }
                     catch
@@ -1675,7 +1673,7 @@ namespace D2_Conversion
 
                             try
                             {
-                                columnTO.nr = Convert.ToInt32(pals.order);
+                                columnTO.nr = pals.order;
                                 columnTO.cElem = xEnum;
                            }
                             catch

@@ -960,8 +960,7 @@ namespace D2_Conversion
             {
                 try
                 {
-                    int tmp = Convert.ToInt32(boundaryString);
-                    boundary = tmp;
+                    boundary = Convert.ToInt32(boundaryString);
                     isUnlimited = false;
                 }
                 catch
@@ -987,8 +986,7 @@ namespace D2_Conversion
             string lowerBoundaryString = boundaryElement.Attributes.GetNamedItem("value").InnerText;
             try
             {
-                int tmp = Convert.ToInt32(lowerBoundaryString);
-                boundary = tmp;
+                boundary = Convert.ToInt32(lowerBoundaryString);
             }
             catch
             {
