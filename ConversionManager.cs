@@ -553,7 +553,7 @@ namespace D2_Conversion
         }
 		#endregion
 
-        #region Layel C methods
+        #region Level C methods
         public ExtensionLevel CheckModelExtensionLevel(UmlModel model, bool checkLevelACompliance)
         {
 			ExtensionLevel modelExtensionLevel = ExtensionLevel.LevalA;
@@ -601,8 +601,8 @@ namespace D2_Conversion
             {
                 if (type is D2Enumeration)
                 {
-                    D2Enumeration myEnumeratin = (D2Enumeration)type;
-                    if (myEnumeratin.isExtension)
+                    D2Enumeration myEnumeration = (D2Enumeration)type;
+                    if (myEnumeration.isExtension)
                         return true;
                 }
             }
@@ -1293,7 +1293,7 @@ namespace D2_Conversion
             }
 		}
 
-		#region SamplePayloads Handling
+		#region Selection Handling
 
 		public System.Xml.XmlDocument SerializeUmlModelAsSelection(UmlModel model)
         {

@@ -171,14 +171,14 @@ namespace D2_Conversion
                     {
 
                         //sort definitions alphabetically
-                        IEnumerable<KeyValuePair<string, JToken>> moop = from KeyValuePair<string, JToken> p in xLi
+                        IEnumerable<KeyValuePair<string, JToken>> sortedDefinitions = from KeyValuePair<string, JToken> p in xLi
                                                                                 let key = p.Key
                                                                                 orderby key
                                                                                 select p;
 
                         JObject instance2 = new JObject();
 
-                        foreach (KeyValuePair<string, JToken> elem in moop)
+                        foreach (KeyValuePair<string, JToken> elem in sortedDefinitions)
                         {
                             var schemaElem = (JSchema)elem.Value;
                             instance2.Add(elem.Key, schemaElem);
@@ -1206,35 +1206,35 @@ namespace D2_Conversion
 
 
             orderSeq1.Clear();
-            foreach (D2Litteral pals in d2Enum.d2Litteral)
+            foreach (D2Litteral litteral in d2Enum.d2Litteral)
             {
-                if (pals.generate)
+                if (litteral.generate)
                 {
                     columnTO = new orderjson();
                     JSchema xEnum = new JSchema();
                     if (showComments)
                     {
                         
-                        if (pals.definition != null)
+                        if (litteral.definition != null)
                         {
-                            xEnum.Description = pals.definition;
-                            xEnum.Title = pals.name;
+                            xEnum.Description = litteral.definition;
+                            xEnum.Title = litteral.name;
                         }
                     }
 
                     try
                     {
-                        columnTO.nr = pals.order;
+                        columnTO.nr = litteral.order;
                         columnTO.cElem = xEnum;
                     }
                     catch
                     {
                         columnTO.nr = -1;
                         columnTO.cElem = xEnum;
-                        m_log.write("the literal '" + pals.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.Warning);
+                        m_log.write("the literal '" + litteral.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.Warning);
                     }
 
-                    xSimpleType.Enum.Add(JValue.CreateString(pals.name));
+                    xSimpleType.Enum.Add(JValue.CreateString(litteral.name));
                     orderSeq1.Add(columnTO);
                 }
             }
@@ -1662,28 +1662,28 @@ namespace D2_Conversion
                 orderSeq1.Clear();
                 foreach (D2Enumeration d2EnumExt in d2Enum.extendedChildren)
                 {
-                    foreach (D2Litteral pals in d2EnumExt.d2Litteral)
+                    foreach (D2Litteral litteral in d2EnumExt.d2Litteral)
                     {
-                        if (pals.generate)
+                        if (litteral.generate)
                         {
                             columnTO = new orderjson();
                             JSchema xEnum = new JSchema();
                             if (showComments)
-                                xEnum.Title = pals.name;
+                                xEnum.Title = litteral.name;
 
                             try
                             {
-                                columnTO.nr = pals.order;
+                                columnTO.nr = litteral.order;
                                 columnTO.cElem = xEnum;
                            }
                             catch
                             {
                                 columnTO.nr = -1;
                                 columnTO.cElem = xEnum;
-                                m_log.write("the literal '" + pals.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.Warning);
+                                m_log.write("the literal '" + litteral.name + "' in Enumeration '" + d2Enum.name + "' has no value for the order tagged value.", logLevel.Warning);
                             }
 
-                            xSimpleType.Enum.Add(JValue.CreateString(pals.name));
+                            xSimpleType.Enum.Add(JValue.CreateString(litteral.name));
                             orderSeq1.Add(columnTO);
                         }
                     }

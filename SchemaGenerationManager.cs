@@ -709,13 +709,13 @@ namespace D2_Conversion
             xRestriction.SetAttribute("base", "xs:string");
             xSimpleType.AppendChild(xRestriction);
 
-            foreach (D2Litteral pals in d2Enum.d2Litteral)
+            foreach (D2Litteral litteral in d2Enum.d2Litteral)
             {
-                if (pals.generate)
+                if (litteral.generate)
                 {
                     XmlElement xEnum = CreateXsElement(xSchema, "enumeration", null);
-                    xEnum.SetAttribute("value", pals.name);
-                    AddDocumentation(xEnum, pals.definition);
+                    xEnum.SetAttribute("value", litteral.name);
+                    AddDocumentation(xEnum, litteral.definition);
                     xRestriction.AppendChild(xEnum);
                 }
             }
@@ -1006,13 +1006,13 @@ namespace D2_Conversion
 
             foreach (D2Enumeration d2EnumExt in d2Enum.extendedChildren)
             {
-                foreach (D2Litteral pals in d2EnumExt.d2Litteral)
+                foreach (D2Litteral litteral in d2EnumExt.d2Litteral)
                 {
-                    if (pals.generate)
+                    if (litteral.generate)
                     {
                         XmlElement xEnum = CreateXsElement(xSchema, "enumeration", null);
-                        xEnum.SetAttribute("value", pals.name);
-                        AddDocumentation(xEnum, pals.definition);
+                        xEnum.SetAttribute("value", litteral.name);
+                        AddDocumentation(xEnum, litteral.definition);
                         xRestriction.AppendChild(xEnum);
                     }
                 }
