@@ -930,8 +930,7 @@ namespace D2_Conversion
 			{
 			    if(_component.SuperD2ComponentChildren.Count > 0)
                 {
-                    bool generateParent = CheckRecursiveIfClassIsUsed(_component);
-                    _component.generate = generateParent;
+                    _component.generate = CheckRecursiveIfClassIsUsed(_component);
 
                     if(_component.SuperD2Component != null && model.d2Components.ContainsKey(_component.SuperD2Component))
                     {

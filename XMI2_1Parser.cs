@@ -74,8 +74,7 @@ namespace D2_Conversion
             string Id = GetAttribute(xElement, "xmi:id");
             string nodeSelectString = "/xmi:XMI/uml:Model/UML_Profile_for_DATEX_II:*[@base_Package = '" + Id + "' ";
             nodeSelectString += "]";
-            XmlNode xNode_MyPackage = xElement.SelectSingleNode(nodeSelectString, m_xNS);
-            XmlElement xElementStereotype = (XmlElement)xNode_MyPackage;
+            XmlElement xElementStereotype = (XmlElement)xElement.SelectSingleNode(nodeSelectString, m_xNS);
             
             if (xElementStereotype != null)
             {
@@ -132,29 +131,25 @@ namespace D2_Conversion
                 {
                     nodeSelectString = "/xmi:XMI/uml:Model/UML_Profile_for_DATEX_II:*[@base_Package='" + id + "' ";
                     nodeSelectString += "]";
-                    XmlNode xNode_MyPackage = xNode.SelectSingleNode(nodeSelectString, m_xNS);
-                    xElementStereotype = (XmlElement)xNode_MyPackage;
+                    xElementStereotype = (XmlElement)xNode.SelectSingleNode(nodeSelectString, m_xNS);
                 }
                 if (type == "uml:Class")
                 {
                     nodeSelectString = "/xmi:XMI/uml:Model/UML_Profile_for_DATEX_II:*[@base_Class='" + id + "' ";
                     nodeSelectString += "]";
-                    XmlNode xNode_MyNode = xNode.SelectSingleNode(nodeSelectString, m_xNS);
-                    xElementStereotype = (XmlElement)xNode_MyNode;
+                    xElementStereotype = (XmlElement)xNode.SelectSingleNode(nodeSelectString, m_xNS);
                 }
                 if (type == "uml:DataType")
                 {
                     nodeSelectString = "/xmi:XMI/uml:Model/UML_Profile_for_DATEX_II:*[@base_DataType='" + id + "' ";
                     nodeSelectString += "]";
-                    XmlNode xNode_MyNode = xNode.SelectSingleNode(nodeSelectString, m_xNS);
-                    xElementStereotype = (XmlElement)xNode_MyNode;
+                    xElementStereotype = (XmlElement)xNode.SelectSingleNode(nodeSelectString, m_xNS);
                 }
 				if (type == "uml:Enumeration")
                 {
                     nodeSelectString = "/xmi:XMI/uml:Model/UML_Profile_for_DATEX_II:*[@base_Enumeration='" + id + "' ";
                     nodeSelectString += "]";
-                    XmlNode xNode_MyNode = xNode.SelectSingleNode(nodeSelectString, m_xNS);
-                    xElementStereotype = (XmlElement)xNode_MyNode;
+                    xElementStereotype = (XmlElement)xNode.SelectSingleNode(nodeSelectString, m_xNS);
                 }
                 if (xElementStereotype != null)
                {
