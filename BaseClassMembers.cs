@@ -14,7 +14,7 @@ namespace D2_Conversion
         public D2Component d2Component;
 
         public ImageTriStateTreeView _treeView;
-        private bool DisableUpadates;
+        private bool DisableUpdates;
 
         private System.Windows.Forms.Panel panel4;
         private System.Windows.Forms.Button cmdClose;
@@ -41,9 +41,9 @@ namespace D2_Conversion
         #endregion
         private void BaseClassMembers_Load(object sender, System.EventArgs e)
         {
-            DisableUpadates = true;
+            DisableUpdates = true;
             AddClassContent(d2Component);
-            DisableUpadates = false;
+            DisableUpdates = false;
 
         }
 
@@ -113,7 +113,7 @@ namespace D2_Conversion
 
         private void lstMembers_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
         {
-            if (!DisableUpadates)
+            if (!DisableUpdates)
             {
 
                 if (this.lstMembers.Items[e.Index].ForeColor == System.Drawing.Color.Gray)

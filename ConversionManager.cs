@@ -690,7 +690,7 @@ namespace D2_Conversion
 			doProgress((int)(((float)step / (float)max) * 100), state.check);
 
 			//2
-			if (!m_xmiParserManager.checkConstrains())
+			if (!m_xmiParserManager.checkConstraints())
 				error = true;
 			step++;
 			doProgress((int)(((float)step / (float)max) * 100), state.check);
@@ -826,7 +826,7 @@ namespace D2_Conversion
             doProgress((int)(((float)step / (float)max) * 100), state.check);
 
             //25
-            if (!m_rulesManager.CheckLevelCNamspaceAndSchema(m_Umlmodel))
+            if (!m_rulesManager.CheckLevelCNamespaceAndSchema(m_Umlmodel))
                 error = true;
             step++;
             doProgress((int)(((float)step / (float)max) * 100), state.check);

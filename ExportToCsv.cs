@@ -241,7 +241,7 @@ namespace D2_Conversion
             WriteClasses();
             WriteAttributes();
             WriteRelations();
-            WriteEnumeraitons();
+            WriteEnumerations();
             WriteLitterals();
 
 
@@ -314,7 +314,7 @@ namespace D2_Conversion
             }
         }
 
-        private void WriteEnumeraitons()
+        private void WriteEnumerations()
         {
             if (_enumerations.Length != 0)
             {

@@ -100,7 +100,7 @@ namespace D2_Conversion
 
     public class XMIProfileManager
     {
-        public bool UpdateXMI(string sourceFile, string tagetFile, UmlModel umlModel)
+        public bool UpdateXMI(string sourceFile, string targetFile, UmlModel umlModel)
         {
             try
             {
@@ -184,7 +184,7 @@ namespace D2_Conversion
                         HideAttribute(containerString, attString, en.id, document, ns);
                     }
                 }
-                document.Save(tagetFile);
+                document.Save(targetFile);
                 return true;
 
             }

@@ -1714,7 +1714,7 @@ namespace D2_Conversion
 
             if (d2Component is D2ModelRoot)
             {
-                CreateVersionAndExtentionAttributes(xList, (D2ModelRoot)d2Component, wrapperComplexType);
+                CreateVersionAndExtensionAttributes(xList, (D2ModelRoot)d2Component, wrapperComplexType);
             }
 
             xList.Add(wrapperName, wrapperComplexType);
@@ -1770,7 +1770,7 @@ namespace D2_Conversion
             }
         }
 
-        private void CreateVersionAndExtentionAttributes(JObject xlist, D2ModelRoot d2Comp, JSchema schema)
+        private void CreateVersionAndExtensionAttributes(JObject xlist, D2ModelRoot d2Comp, JSchema schema)
         {
             string version = d2Comp.version;
             JSchema vers1 = new JSchema    ();

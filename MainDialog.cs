@@ -995,14 +995,14 @@ namespace D2_Conversion
 						
 						string sVersion = null;
 						string sModelBaseVersion = null;
-						string sExtentionName = null;
+						string sExtensionName = null;
 						string sExtensionVersion = null;
 						ExtensionLevel eExtensionLevel = ExtensionLevel.LevalA;
         
  
 						sVersion = m_conversionManager.Umlmodel.Version;
 						sModelBaseVersion = m_conversionManager.Umlmodel.modelBaseVersion;
-						sExtentionName = m_conversionManager.Umlmodel.extensionName;
+						sExtensionName = m_conversionManager.Umlmodel.extensionName;
 						sExtensionVersion = m_conversionManager.Umlmodel.extensionVersion;
 						eExtensionLevel = m_conversionManager.Umlmodel.extensionLevel;
 						
@@ -1018,9 +1018,9 @@ namespace D2_Conversion
 						txtNamespace.Text = "http://datex2.eu/schema/" + sModelBaseVersion.Replace(".", "_") + "/" + sVersion2;
 						txtSchemaName.Text = "DATEXIISchema_" + sModelBaseVersion.Replace(".", "_") + "_" + sVersion2;
 
-						if (sExtentionName != null)
+						if (sExtensionName != null)
 						{
-							txtExtensionName.Text = sExtentionName;
+							txtExtensionName.Text = sExtensionName;
 						}
 						else
 						{

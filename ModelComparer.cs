@@ -297,12 +297,12 @@ namespace D2_Conversion
                                 }
                             }
 
-                            foreach (D2Relation currentRelatkion in currentD2Component.relations)
+                            foreach (D2Relation currentRelation in currentD2Component.relations)
                             {
-                                D2Relation relation = d2Component.relations.Find(rel => rel.ID == currentRelatkion.ID);
+                                D2Relation relation = d2Component.relations.Find(rel => rel.ID == currentRelation.ID);
                                 if (relation == null)
                                 {
-                                    D2Class target = currentmodel.d2Components[currentRelatkion.target];
+                                    D2Class target = currentmodel.d2Components[currentRelation.target];
                                     log.write("Level A compliance check: Relation has been added between class " + currentD2Class.name + " and " + target.name + " in current model", logLevel.Warning);
                                     returnvalue = false;
                                 }

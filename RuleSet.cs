@@ -1629,7 +1629,7 @@ namespace D2_Conversion
             return Result(tmp, "the model has no external classes or types with missing tagged values.", "external classes or types", "External class violation");
         }
 
-        public bool CheckLevelCNamspaceAndSchema(UmlModel model)
+        public bool CheckLevelCNamespaceAndSchema(UmlModel model)
         {
             bool tmp = false;
 

@@ -328,7 +328,7 @@ namespace D2_Conversion
                 CheckAndCreateID(d2Comp, xContent);
                 if (d2Comp.rootElement != null)
                 {
-                    CreateVersionAndExtentionAttributes(d2Comp, xContent);
+                    CreateVersionAndExtensionAttributes(d2Comp, xContent);
                 }
                 return true;
             }
@@ -1051,7 +1051,7 @@ namespace D2_Conversion
         /// <summary>
         /// the version, model base version, extension and profile of the model as attributes of the model root
         /// </summary>
-        private void CreateVersionAndExtentionAttributes(D2Component d2Comp, XmlElement xContent)
+        private void CreateVersionAndExtensionAttributes(D2Component d2Comp, XmlElement xContent)
         {
             D2ModelRoot d2Root = d2Comp as D2ModelRoot;
             string[,] values = new string[,]

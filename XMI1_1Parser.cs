@@ -897,22 +897,22 @@ namespace D2_Conversion
         /// <summary>
         /// gets the informations for the lower and upper multiplicity of a boundary
         /// </summary>
-        /// <param name="boundaryElemment"></param>
-        /// <param name="Upperboundary"></param>
+        /// <param name="boundaryElement"></param>
+        /// <param name="upperBoundary"></param>
         /// <param name="lowerBoundary"></param>
         /// <param name="isUnlimited"></param>
         /// <returns></returns>
-        private bool GetMultiplicity(XmlNode boundaryElemment, ref int Upperboundary, ref int lowerBoundary, ref bool isUnlimited)
+        private bool GetMultiplicity(XmlNode boundaryElement, ref int upperBoundary, ref int lowerBoundary, ref bool isUnlimited)
         {
             string limits;
             try
             {
-                limits = boundaryElemment.Attributes.GetNamedItem("multiplicity").InnerText;
+                limits = boundaryElement.Attributes.GetNamedItem("multiplicity").InnerText;
                 try
                 {
                     Int32 intBoundary = Convert.ToInt32(limits);
                     lowerBoundary = intBoundary;
-                    Upperboundary = intBoundary;
+                    upperBoundary = intBoundary;
                 }
                 catch
                 {
@@ -924,7 +924,7 @@ namespace D2_Conversion
                     try
                     {
                         intBoundary = Convert.ToInt32(rightBoundary);
-                        Upperboundary = intBoundary;
+                        upperBoundary = intBoundary;
                     }
                     catch
                     {
@@ -934,7 +934,7 @@ namespace D2_Conversion
             }
             catch
             {
-                Upperboundary = 1;
+                upperBoundary = 1;
                 lowerBoundary = 1;
             }
             return true;
@@ -1110,7 +1110,7 @@ namespace D2_Conversion
         /// </summary>
         /// <param name="xDoc"></param>
         /// <returns>true when no violation found, otherwise false</returns>
-        public bool checkConstrains(XmlDocument xDoc)
+        public bool checkConstraints(XmlDocument xDoc)
         {
             StringBuilder xPath = new StringBuilder();
             XmlNodeList xmlNodeList;

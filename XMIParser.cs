@@ -96,30 +96,30 @@ namespace D2_Conversion
             }
             return null;
         }
-        protected bool GetMultiplicity(XmlNode boundaryElemment, ref int Upperboundary, ref int lowerBoundary, ref bool isUnlimited)
+        protected bool GetMultiplicity(XmlNode boundaryElement, ref int upperBoundary, ref int lowerBoundary, ref bool isUnlimited)
         {
             try
             {
-                XmlElement containedElement = (XmlElement)boundaryElemment.SelectSingleNode("lowerValue");
+                XmlElement containedElement = (XmlElement)boundaryElement.SelectSingleNode("lowerValue");
 
                 if (containedElement != null)
                 {
                     lowerBoundary = Convert.ToInt32(containedElement.GetAttribute("value"));
 
-                    containedElement = (XmlElement)boundaryElemment.SelectSingleNode("upperValue");
+                    containedElement = (XmlElement)boundaryElement.SelectSingleNode("upperValue");
                     if (containedElement.GetAttribute("xmi:type") == "uml:LiteralInteger")
                     {
-                        Upperboundary = Convert.ToInt32(containedElement.GetAttribute("value"));
+                        upperBoundary = Convert.ToInt32(containedElement.GetAttribute("value"));
                     }
                     else if (containedElement.GetAttribute("xmi:type") == "uml:LiteralUnlimitedNatural")
                     {
                         isUnlimited = true;
-                        Upperboundary = -1;
+                        upperBoundary = -1;
                     }
                 }
                 else
                 {
-                    Upperboundary = 1;
+                    upperBoundary = 1;
                     lowerBoundary = 1;
                     isUnlimited = false;
                 }
@@ -127,7 +127,7 @@ namespace D2_Conversion
             }
             catch
             {
-                Upperboundary = 1;
+                upperBoundary = 1;
                 lowerBoundary = 1;
                 isUnlimited = false;
             }

@@ -78,10 +78,10 @@ namespace D2_Conversion
         /// <summary>
         /// ПРоверяет привязанности элементов
         /// </summary>
-        public bool checkConstrains()
+        public bool checkConstraints()
         {
             if (m_xmi1_1 != null)
-                return m_xmi1_1.checkConstrains(m_xmi1_1.XDoc);
+                return m_xmi1_1.checkConstraints(m_xmi1_1.XDoc);
             return true;
         }
         /// <summary>

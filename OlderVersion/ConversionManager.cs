@@ -135,7 +135,7 @@ namespace D2_Conversion
 
 
       // check if stereotypes exist
-      check = this.m_xmiParserManager.checkConstrains();
+      check = this.m_xmiParserManager.checkConstraints();
       if (!check) checkError = true;
       step++;
       doProgress((int)((float)step / (float)max * 100), state.None);
