@@ -59,7 +59,7 @@ namespace D2_Conversion
             {
                 ListViewItem item = lstMembers.Items.Add(attr.name);
                 item.SubItems.Add("Attribute");
-                item.SubItems.Add(((D2Class)d2Comp).name);
+                item.SubItems.Add(d2Comp.name);
                 item.Tag = attr;
 
                 if (attr.generate)
@@ -81,7 +81,7 @@ namespace D2_Conversion
                 
                 ListViewItem item = lstMembers.Items.Add(rel.role);
                 item.SubItems.Add("Relation");
-                item.SubItems.Add(((D2Class)d2Comp).name);
+                item.SubItems.Add(d2Comp.name);
          
                 if (rel.target != null)
                 {
@@ -104,9 +104,9 @@ namespace D2_Conversion
                 }
             }
 
-            if (((D2Class)d2Comp).SuperD2Component != null)
+            if (d2Comp.SuperD2Component != null)
             {
-                D2Component d2Comp2 = (D2Component)umlModel.d2Components[((D2Class)d2Comp).SuperD2Component];
+                D2Component d2Comp2 = (D2Component)umlModel.d2Components[d2Comp.SuperD2Component];
                 AddClassContent(d2Comp2);
             }
         }

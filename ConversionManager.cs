@@ -225,7 +225,7 @@ namespace D2_Conversion
                     
                     if (model.namespaces.ContainsKey(newNs))
                     {
-                        package.Namespace = (Namespace)model.namespaces[newNs];
+                        package.Namespace = model.namespaces[newNs];
                         package.NamespaceName = package.Namespace.package.name;                        
                     }
                     else
@@ -249,7 +249,7 @@ namespace D2_Conversion
 
                     if (model.namespaces.ContainsKey(newNs))
                     {
-                        package.Namespace = (Namespace)model.namespaces[newNs];
+                        package.Namespace = model.namespaces[newNs];
                         package.NamespaceName = package.Namespace.package.name;
                     }
                     else

@@ -358,7 +358,7 @@ namespace D2_Conversion
             XmlNodeList xNList;
             XmlElement xE;
             string querystring = "";
-			XmlNode xNodeTemp = (XmlNode) xmlElementStereotype;
+			XmlNode xNodeTemp = xmlElementStereotype;
 
             // Enumeration controleren en data opzoeken
             if (xNodeTemp == null)
@@ -587,7 +587,7 @@ namespace D2_Conversion
             // is this an Extension?
             queryString.Clear();
             queryString.Append("generalization[@xmi:type = 'uml:Generalization']");
-            xn = (XmlNode)xNode.SelectSingleNode(queryString.ToString(), m_xNS);
+            xn = xNode.SelectSingleNode(queryString.ToString(), m_xNS);
             if (xn != null)
             {
                 queryString.Length = 0;
@@ -737,7 +737,7 @@ namespace D2_Conversion
                 }
                 // and multiplicities
 
-                GetMultiplicity((XmlElement)xElementStereotype, ref newRelation.upperBound, ref newRelation.lowerBound, ref newRelation.upperBoundUnlimited);
+                GetMultiplicity(xElementStereotype, ref newRelation.upperBound, ref newRelation.lowerBound, ref newRelation.upperBoundUnlimited);
 
 				if (xElementStereotype != null)
 				{
