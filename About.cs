@@ -116,7 +116,7 @@ namespace D2_Conversion
 
         private void About_Load(object sender, System.EventArgs e)
         {
-            Regex r = new Regex("[0-9]?.[0-9]?");
+            Regex r = new Regex(@"[0-9]+\.[0-9]+");
 
             string strVersion = Application.ProductVersion;
             string[] verSplit =strVersion.Split(new char[] { '.' });

@@ -416,7 +416,7 @@ namespace D2_Conversion
         MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
 
-                D2Type dataType = umlModel.d2Types[attribute.type];
+                D2Type dataType = attribute.type != null ? umlModel.d2Types[attribute.type] : null;
                 if (attribute.targetClass != null && attribute.targetClass !="")
                 {
                     e.Cancel = true;
@@ -425,7 +425,7 @@ namespace D2_Conversion
         MessageBoxButtons.OK, MessageBoxIcon.Hand);                
                 }
 
-                if (dataType.name == "MultilingualString")
+                if (dataType != null && dataType.name == "MultilingualString")
                     {
                         e.Cancel = true;
                         txtFacets.SelectAll();

@@ -149,6 +149,10 @@ namespace D2_Conversion
                     oTable.Cell(newRow.Index, 1).Range.Text = dataType.name;
                     oTable.Cell(newRow.Index, 2).Range.Text = CreateDesignation(dataType.name, dataType.name);
                     oTable.Cell(newRow.Index, 3).Range.Text = dataType.definition;
+                    if (newRow.Index == 2)
+                    {
+                        for (int i = 1; i <= 3; i++) oTable.Cell(newRow.Index, i).Range.Bold = 0;
+                    }
                 }
             }
             return true;

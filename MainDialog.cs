@@ -1546,7 +1546,7 @@ namespace D2_Conversion
 		/// <param name="e"></param>
 		private void CheckModel_Click(object sender, System.EventArgs e)
 		{
-			if (m_conversionManager.Umlmodel != null)
+			if (m_conversionManager != null && m_conversionManager.Umlmodel != null)
 			{
 				this.UseWaitCursor = true;
 				grpProgress.Text = "Checking model...";
@@ -1786,7 +1786,7 @@ namespace D2_Conversion
 		/// <param name="e"></param>
 		private void tabControl_Selected(object sender, System.Windows.Forms.TabControlEventArgs e)
 		{
-			if (e.TabPage.Name == "tabPage2")
+			if (e.TabPage.Name == "tabPage2" && m_conversionManager != null)
 			{
 				this.UseWaitCursor = true;
 				ShowXMIData(m_ctlTriStateTreeView, m_conversionManager.Umlmodel);
@@ -1829,7 +1829,7 @@ namespace D2_Conversion
 
 		private void toolStripMenuSave_Click(object sender, EventArgs e)
 		{
-			XmlDocument xmlSelectionDoc = m_conversionManager.SerializeUmlModelAsSelection(m_conversionManager.Umlmodel);
+			XmlDocument xmlSelectionDoc = m_conversionManager == null ? null : m_conversionManager.SerializeUmlModelAsSelection(m_conversionManager.Umlmodel);
 			string sMsg;
 
 			if (xmlSelectionDoc != null)
@@ -1854,7 +1854,7 @@ namespace D2_Conversion
 
 		private void toolStripMenuLoad_Click(object sender, EventArgs e)
 		{
-			if (openSelectionDialog.ShowDialog() == DialogResult.OK)
+			if (m_conversionManager != null && openSelectionDialog.ShowDialog() == DialogResult.OK)
 			{
 				Selection d2Selection = this.DeSerialize(openSelectionDialog.FileName);
 				try

@@ -122,7 +122,8 @@ namespace Prilelix.BIPortal.UserAdmin.Controls.ImageTriStateTreeView
             }
             if (parents)
             {
-                foreach (TreeNode n in nodes)
+                //each node set, also a node of an element below that stands elsewhere in the tree
+                foreach (TreeNode n in done)
                 {
                     UpdateParents(n);
                 }

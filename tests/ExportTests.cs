@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using D2_Conversion;
 using Xunit;
 
@@ -23,6 +26,30 @@ namespace D2Conversion.Tests
             Assert.Contains("Situation;situationRecord;Situation record;The records of the situation.;1..*;SituationRecord", File.ReadAllLines(Path.Combine(folder, "relations.csv")));
             Assert.Contains("SeverityEnum;low;Low;A low severity.;;", File.ReadAllLines(Path.Combine(folder, "literals.csv")));
             Assert.Contains("Common;Common types.", File.ReadAllLines(Path.Combine(folder, "packages.csv")));
+        }
+
+        [Fact]
+        public void ExcelExportWritesItsSheetsAndGivesBackTheCultureEvenWhenItFails()
+        {
+            Models m = Models.Load21();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Assert.True(new ExportToExcel().Export(m.Manager.Umlmodel));
+                m.Class("Situation").relations[0].target = "C_Missing";
+                Assert.Throws<KeyNotFoundException>(() => new ExportToExcel().Export(m.Manager.Umlmodel));
+                Assert.Equal("de-DE", Thread.CurrentThread.CurrentCulture.Name);
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Contains("Excel: sheet 'Attributes' cell (3,2) = accidentCode", output.ToString());
         }
 
         [Fact]

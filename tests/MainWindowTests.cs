@@ -63,6 +63,23 @@ namespace D2Conversion.Tests
         }
 
         [Fact]
+        public void WithoutConfigXmlTheSelectionTabAndCheckModelDoNothing()
+        {
+            InWorkingFolder(folder =>
+            {
+                File.Delete(Path.Combine(folder, "Config.xml"));
+                DATEX2_MainDialog dialog = null;
+                Assert.Equal(new[] { "Load Error" }, Models.AnsweringMessageBoxes(DialogResult.OK, () => dialog = Start()));
+                using (dialog)
+                {
+                    ((TabControl)dialog.Controls.Find("tabControl", true).Single()).SelectedIndex = 1;
+                    ((Button)dialog.Controls.Find("CheckModel", true).Single()).PerformClick();
+                    Assert.Null(dialog.m_conversionManager);
+                }
+            });
+        }
+
+        [Fact]
         public void StartStopsWhenTheMissingOutputFolderIsNotToBeCreated()
         {
             InWorkingFolder(folder =>

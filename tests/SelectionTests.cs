@@ -72,6 +72,13 @@ namespace D2Conversion.Tests
                     attribute.nodes.Add(node);
                     node.Checked = attribute.generate;
                 }
+                // the comment stands also under a node elsewhere in the tree
+                TreeNode elsewhere = new TreeNode("elsewhere");
+                tree.AddTreeNode(tree.Nodes, elsewhere, CheckBoxState.Checked);
+                TreeNode commentElsewhere = new TreeNode("comment");
+                tree.AddTreeNode(elsewhere.Nodes, commentElsewhere, CheckBoxState.Checked);
+                commentElsewhere.Tag = accident.attributes.Single(a => a.name == "comment");
+                ((D2Attribute)commentElsewhere.Tag).nodes.Add(commentElsewhere);
                 classNode.ExpandAll();
                 Application.DoEvents();
                 TreeNode comment = classNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "comment");
@@ -89,6 +96,7 @@ namespace D2Conversion.Tests
 
                 tree.ClickCheck(classNode);
                 Assert.Equal((int)CheckBoxState.Checked, classNode.StateImageIndex);
+                Assert.Equal((int)CheckBoxState.Checked, elsewhere.StateImageIndex);
                 Assert.True(((D2Attribute)comment.Tag).generate);
                 tree.ClickCheck(classNode);
                 Assert.False(accident.generate);
