@@ -1332,12 +1332,12 @@ namespace D2_Conversion
                 dom.XmlResolver = null;
                 dom.Load(sFilename);
                 System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Selection));
-                FileStream fs = new FileStream(sFilename, FileMode.Open);                
-                tempClass = (Selection)serializer.Deserialize(fs);
+                using (FileStream fs = new FileStream(sFilename, FileMode.Open))
+                {
+                    tempClass = (Selection)serializer.Deserialize(fs);
+                }
 
                 dom = null;
-                fs.Close();
-                fs = null;
                 serializer = null;
                 return tempClass;
             }

@@ -41,7 +41,7 @@ namespace D2_Conversion
                     if (d2Class is D2Component)
                     {
                         D2Component d2Component = (D2Component)d2Class;
-                        string d2ClassValues = d2Component.package.name + Delimiter + d2Component.name + Delimiter + CreateDesignation(d2Component.name, d2Component.name) + Delimiter + d2Component.definition + Delimiter + d2Component.stereoType + Delimiter + AbstractToString(d2Component.isAbstract);
+                        string d2ClassValues = d2Component.package.name + Delimiter + d2Component.name + Delimiter + CreateDesignation(d2Component.name, d2Component.name) + Delimiter + Quote(d2Component.definition) + Delimiter + d2Component.stereoType + Delimiter + AbstractToString(d2Component.isAbstract);
                         _classes.AppendLine(d2ClassValues);
                     }
                 }
@@ -68,7 +68,7 @@ namespace D2_Conversion
                                 d2Component.name + Delimiter +
                                 d2Attribute.name + Delimiter +
                                 CreateDesignation(d2Attribute.name, d2Attribute.name) + Delimiter +
-                                d2Attribute.definition + Delimiter +
+                                Quote(d2Attribute.definition) + Delimiter +
                                 MultiplicityToString(d2Attribute.lowerBound, d2Attribute.upperBound, d2Attribute.upperBoundUnlimited) + Delimiter +
                                 (d2Attribute.type != null && model.d2Types.ContainsKey(d2Attribute.type) ? model.d2Types[d2Attribute.type].name : d2Attribute.type) + Delimiter +
                                 d2Attribute.origin + Delimiter +
@@ -108,7 +108,7 @@ namespace D2_Conversion
                                 d2Component.name + Delimiter +
                                 d2Relation.role + Delimiter +
                                 CreateDesignation(d2Relation.role, d2Relation.role) + Delimiter +
-                                d2Relation.definition + Delimiter +
+                                Quote(d2Relation.definition) + Delimiter +
                                 MultiplicityToString(d2Relation.lowerBound, d2Relation.upperBound, d2Relation.upperBoundUnlimited) + Delimiter +
                                 (model.d2Components.ContainsKey(d2Relation.target) ? model.d2Components[d2Relation.target].name : d2Relation.target);
 
@@ -163,7 +163,7 @@ namespace D2_Conversion
             //Add enumerations to stringbuilder
             foreach (D2Enumeration d2Enumeration in d2Enumerations)
             {
-                string d2EnumerationValues = d2Enumeration.name + Delimiter + d2Enumeration.definition;
+                string d2EnumerationValues = d2Enumeration.name + Delimiter + Quote(d2Enumeration.definition);
                 _enumerations.AppendLine(d2EnumerationValues);
             }
 
@@ -199,7 +199,7 @@ namespace D2_Conversion
                         string d2EnumerationLiterals = d2Enumeration.name + Delimiter +
                                                        d2Litteral1.name + Delimiter +
                                                        CreateDesignation(d2Litteral1.name, d2Litteral1.name) + Delimiter +
-                                                       d2Litteral1.definition + Delimiter +
+                                                       Quote(d2Litteral1.definition) + Delimiter +
                                                        d2Litteral1.origin + Delimiter +
                                                        d2Litteral1.originalCode;
                         _litterals.AppendLine(d2EnumerationLiterals);
@@ -232,7 +232,7 @@ namespace D2_Conversion
             d2Packages.Sort(new D2PackageNameComparer());
             foreach (D2Package d2Package in d2Packages)
             {
-                string d2PackageValues = d2Package.name + Delimiter + d2Package.definition;
+                string d2PackageValues = d2Package.name + Delimiter + Quote(d2Package.definition);
                 _packages.AppendLine(d2PackageValues);
             }
 
@@ -259,7 +259,7 @@ namespace D2_Conversion
         private void SetHeaders()
         {
             _packages.AppendLine("Package name;Definition");
-            _classes.AppendLine("Package nam;Class name;Designation;Definition;Stereotype;Abstract");
+            _classes.AppendLine("Package name;Class name;Designation;Definition;Stereotype;Abstract");
             _attributes.AppendLine("Class name;Attribute name;Designation;Definition;Multiplicity;Type;Origin;Original code");
             _relations.AppendLine("Class name;Association end;Designation;Definition;Multiplicity;Target");
             _enumerations.AppendLine("Enumeration name;Definition");
@@ -346,6 +346,14 @@ namespace D2_Conversion
                 return "No";
         }
 
+        //a text with the delimiter, a quote or a line break is quoted, its quotes doubled
+        private string Quote(string value)
+        {
+            if (value == null || value.IndexOfAny((Delimiter + "\"\r\n").ToCharArray()) < 0)
+                return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
+        }
+
         private string MultiplicityToString(int lowerBound, int upperBound, bool upperBoundUnlimited)
         {
             if (upperBoundUnlimited)
@@ -396,7 +404,7 @@ namespace D2_Conversion
             newText.Replace("T p e g ", "TPEG ");
             newText.Replace("Tpeg ", "TPEG ");
 
-            newText.Replace("alert c ", "ALERT-C");
+            newText.Replace("alert c ", "ALERT-C ");
 
             //Create abbreviations
             newText.Replace("Vms ", "VMS ");

@@ -1020,7 +1020,7 @@ namespace D2_Conversion
                     JSchema xElement = new JSchema();
                     if (showComments)
                     {
-                        if (attr.definition != null || attr.definition != "")
+                        if (attr.definition != null && attr.definition != "")
                         {
                             xElement.Description = attr.definition;
                         }
@@ -1088,7 +1088,7 @@ namespace D2_Conversion
                         {
                             lowerBound = attr.lowerBound;
                        }
-                        if (lowerBound == 1)
+                        if (lowerBound >= 1)
                         {
                             schema.Required.Add(xElement.Title);
                         }
@@ -1122,8 +1122,9 @@ namespace D2_Conversion
 
 
             }
-            catch
+            catch (Exception e)
             {
+                m_log.write("the type of the element '" + attr.name + "' in class '" + d2Comp.name + "' could not be generated. " + e.Message, logLevel.Warning);
                     }
                 
 

@@ -464,18 +464,17 @@ namespace D2_Conversion
 
                 XmlSerializer deserializer = new XmlSerializer(typeof(Selection));
 
-                FileStream myFileStream = new FileStream(sFilename, FileMode.Open);
-                Selection myObject = (Selection)deserializer.Deserialize(myFileStream);
-
-
-
-
-                myFileStream.Close();
+                Selection myObject;
+                using (FileStream myFileStream = new FileStream(sFilename, FileMode.Open))
+                {
+                    myObject = (Selection)deserializer.Deserialize(myFileStream);
+                }
 
                 return myObject;
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                log.write("the selection file " + sFilename + " could not be read. " + exc.Message, logLevel.Info);
                 return null;
             }
         }

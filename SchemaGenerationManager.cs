@@ -316,7 +316,8 @@ namespace D2_Conversion
                     return false;
 
                 CreateExtensionElement(d2Comp, ns, orderSeq);
-                CreateExtensionType(d2Comp, ns);
+                if (!CreateExtensionType(d2Comp, ns))
+                    return false;
 
                 if (!createSequence(xSequence, orderSeq))
                     return false;
@@ -1025,10 +1026,10 @@ namespace D2_Conversion
         /// <summary>
         /// the type of the level B extensions of a class
         /// </summary>
-        private void CreateExtensionType(D2Component d2Component, Namespace ns)
+        private bool CreateExtensionType(D2Component d2Component, Namespace ns)
         {
             List<D2Component> extensions = GetLevelBExtensions(d2Component);
-            if (extensions.Count == 0) return;
+            if (extensions.Count == 0) return true;
 
             XmlDocument xSchema = ns.file;
             XmlElement xExtType = CreateXsElement(xSchema, "complexType", "_" + d2Component.name + "ExtensionType");
@@ -1038,7 +1039,8 @@ namespace D2_Conversion
             {
                 if (!childComp.isGenerated)
                 {
-                    GenerateD2Component(childComp, childComp.package.Namespace);
+                    if (!GenerateD2Component(childComp, childComp.package.Namespace))
+                        return false;
                 }
                 XmlElement childRef = CreateXsElement(xSchema, "element", Util.getLCC(childComp.name));
                 childRef.SetAttribute("type", CreateTypeElementForComponent(childComp, ns));
@@ -1046,6 +1048,7 @@ namespace D2_Conversion
                 xExtSeq.AppendChild(childRef);
             }
             xSchema.DocumentElement.AppendChild(xExtType);
+            return true;
         }
 
         /// <summary>

@@ -82,6 +82,7 @@ namespace D2_Conversion
                 m_log.write("Error while starting the conversion. " + ex.Message,logLevel.Error);
                 MessageBox.Show("Error while starting the conversion. Conversion cancelled",
                     "Start Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return null;
             }
             try
             {
@@ -716,14 +717,14 @@ namespace D2_Conversion
                         && xmlNodeClass.Attributes.GetNamedItem("value").InnerText != "- null -")
                         attribute.origin = xmlNodeClass.Attributes.GetNamedItem("value").InnerText;
                 }
-                xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'origionalCode']";
-                xmlNodeClass = GetElement(xPath, node, attribute.name, "origionalCode");
+                xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'originalCode']";
+                xmlNodeClass = GetElement(xPath, node, attribute.name, "originalCode");
 
                 if (xmlNodeClass != null)
                 {
                     if (xmlNodeClass.Attributes.GetNamedItem("value") != null
                         && xmlNodeClass.Attributes.GetNamedItem("value").InnerText != "- null -")
-                        attribute.origin = xmlNodeClass.Attributes.GetNamedItem("value").InnerText;
+                        attribute.originalCode = xmlNodeClass.Attributes.GetNamedItem("value").InnerText;
                 }
 
                 xPath = "UML:ModelElement.taggedValue/UML:TaggedValue[@tag = 'targetClass']";
@@ -804,7 +805,7 @@ namespace D2_Conversion
                     catch
                     {
                         string leftBoundary = s_Value.Substring(0, s_Value.IndexOf(".."));
-                        string rightBoundary = s_Value.Substring(s_Value.IndexOf("..") + 2, 1);
+                        string rightBoundary = s_Value.Substring(s_Value.IndexOf("..") + 2);
                         Int32 intBoundary;
                         intBoundary = Convert.ToInt32(leftBoundary);
                         relation.lowerBound = intBoundary;
@@ -1299,7 +1300,11 @@ namespace D2_Conversion
                 return returnVal;
 
             }
-            catch { return false; }
+            catch (Exception ex)
+            {
+                m_log.write("Error while checking the constraints. " + ex.Message, logLevel.Error);
+                return false;
+            }
         }
 
         /// <summary>
@@ -1375,7 +1380,11 @@ namespace D2_Conversion
                 }
                 return true;
             }
-            catch { return false; }
+            catch (Exception ex)
+            {
+                m_log.write("Error while checking for dead links. " + ex.Message, logLevel.Error);
+                return false;
+            }
         }
 
         /// <summary>
@@ -1396,9 +1405,9 @@ namespace D2_Conversion
                 for (int i = 0; i < nodeList.Count; i++)
                 {
                     node = (XmlElement)nodeList[i];
-                    message ="//UML:Diagram[@name = '"+ node.Attributes.GetNamedItem("name").InnerText + "']";
-                    node2 = (XmlElement)xDoc.DocumentElement.SelectSingleNode(
-                        message, m_xNS);
+                    node2 = null;
+                    foreach (XmlElement diagram in xDoc.DocumentElement.SelectNodes("//UML:Diagram", m_xNS))
+                        if (diagram.GetAttribute("name") == node.Attributes.GetNamedItem("name").InnerText) node2 = diagram;
                     if (node2 == null)
                     {
                         anzError++;

@@ -44,7 +44,11 @@ namespace D2_Conversion
                 }
             }
             catch (Exception e) 
-            { }
+            {
+                m_log.write("Error while loading the XMI file. " + e.Message, logLevel.Error);
+                dialogService.ShowMessageBox("Error while loading the XMI file. Conversion cancelled", "Load Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+            }
             /*
              * Get first Package - this one is not necessarily called Common...
              * 
@@ -76,7 +80,7 @@ namespace D2_Conversion
             nodeSelectString += "]";
             XmlElement xElementStereotype = (XmlElement)xElement.SelectSingleNode(nodeSelectString, m_xNS);
             
-            if (xElementStereotype != null)
+            if (xElementStereotype != null && (xElementStereotype.LocalName == "D2Package" || xElementStereotype.LocalName == "D2Namespace"))
             {
                 // Is the package a Pkg or a Package - not extremely important...
                 switch (xElementStereotype.LocalName)

@@ -43,6 +43,7 @@ namespace D2_Conversion
             XmlDocument xDoc = new XmlDocument();
             xDoc.XmlResolver = null;
             XMIVersion version = XMIVersion.Unknown;
+            m_xmi1_1 = null;
             try
             {
                 xDoc.Load(source);
@@ -51,8 +52,11 @@ namespace D2_Conversion
                 else if (xDoc.DocumentElement.GetAttribute("version", "http://schema.omg.org/spec/XMI/2.1") == "2.1")
                     version = XMIVersion.XMI2_1;
             }
-            catch (XmlException)
+            catch (XmlException e)
             {
+                m_log.write("Error while loading the XMI file '" + source + "'. " + e.Message, logLevel.Error);
+                dialogService.ShowMessageBox("Error while loading the XMI file. Conversion cancelled", "Load Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
             }
             if (version == XMIVersion.XMI2_1)
             {

@@ -109,20 +109,27 @@ namespace D2Conversion.Tests
         }
 
         [Fact]
-        public void DeadLinksToClassesMissingFromAnXmi11FileAreReported()
+        public void DeadLinksAndFaultsOfTheChecksOfAnXmi11FileAreReported()
         {
             string file = Models.ChangedFile("Model11.xml", xmi =>
             {
                 XmlDocumentFragment dead = xmi.CreateDocumentFragment();
                 dead.InnerXml = "<UML:Generalization xmlns:UML='omg.org/UML1.3' xmi.id='EAID_G_Dead' subtype='EAID_Situation' supertype='EAID_Missing'/>" +
                     "<UML:Association xmlns:UML='omg.org/UML1.3' xmi.id='EAID_R_Dead'><UML:ModelElement.taggedValue><UML:TaggedValue tag='direction' value='Source -&gt; Destination'/></UML:ModelElement.taggedValue>" +
-                    "<UML:Association.connection><UML:AssociationEnd type='EAID_Missing' multiplicity='1' name='missing'/><UML:AssociationEnd type='EAID_SituationPublication' multiplicity='1'/></UML:Association.connection></UML:Association>";
+                    "<UML:Association.connection><UML:AssociationEnd type='EAID_Missing' multiplicity='1' name='missing'/><UML:AssociationEnd type='EAID_SituationPublication' multiplicity='0..1'/></UML:Association.connection></UML:Association>";
                 xmi.SelectSingleNode("//*[@xmi.id='EAPK_Sit']/*[local-name()='Namespace.ownedElement']").AppendChild(dead);
+                // a package and its diagram with an apostrophe in their name
+                foreach (XmlElement common in xmi.SelectNodes("//*[@name='Common']")) common.SetAttribute("name", "Driver's");
             });
             Models m = Models.Load(file, true);
 
-            List<string> captions = Models.AnsweringMessageBoxes(DialogResult.OK, () => m.Manager.CheckModel());
+            bool passed = false;
+            List<string> captions = Models.AnsweringMessageBoxes(DialogResult.OK, () => passed = m.Manager.CheckModel());
 
+            Assert.True(passed);
+            Assert.DoesNotContain(m.LogLines, l => l.Contains("no diagram for the package"));
+            // the dead association has no ea_type: the check of the constraints says why it failed
+            Assert.Contains(m.LogLines, l => l.Contains("[Error]") && l.Contains("Error while checking the constraints."));
             Assert.Contains("Dead links discovered", captions);
             Assert.Contains(m.LogLines, l => l.EndsWith("a dead link between 'EAID_Missing' and 'SituationPublication' found!"));
             Assert.Contains(m.LogLines, l => l.EndsWith("a dead inheritance between EAID_Missing and Situation found!"));

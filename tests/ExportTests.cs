@@ -16,11 +16,17 @@ namespace D2Conversion.Tests
         {
             Models m = Models.Load21();
             m.Class("Accident").attributes.Find(a => a.name == "accidentCode").generate = false;
+            m.Class("Situation").definition = "A situation; \"traffic\"\nor other.";
+            ((D2Enumeration)m.Type("SeverityEnum")).d2Litteral[0].name = "inAlertCArea";
             string folder = Path.Combine(Models.NewFolder(), "csv");
 
             Assert.True(new ExportToCsv().Export(m.Manager.Umlmodel, true, folder));
 
-            Assert.Contains("Situation;Accident;Accident;An accident.;;No", File.ReadAllLines(Path.Combine(folder, "classes.csv")));
+            string[] classes = File.ReadAllLines(Path.Combine(folder, "classes.csv"));
+            Assert.Equal("Package name;Class name;Designation;Definition;Stereotype;Abstract", classes[0]);
+            Assert.Contains("Situation;Accident;Accident;An accident.;;No", classes);
+            Assert.Contains("Situation;Situation;Situation;\"A situation; \"\"traffic\"\"", classes);
+            Assert.Contains("SeverityEnum;inAlertCArea;In ALERT-C area;The highest severity.;;", File.ReadAllLines(Path.Combine(folder, "literals.csv")));
             Assert.Contains("Accident;comment;Comment;A comment on the accident.;0..*;String;;", File.ReadAllLines(Path.Combine(folder, "attributes.csv")));
             Assert.DoesNotContain(File.ReadAllLines(Path.Combine(folder, "attributes.csv")), l => l.StartsWith("Accident;accidentCode;"));
             Assert.Contains("Situation;situationRecord;Situation record;The records of the situation.;1..*;SituationRecord", File.ReadAllLines(Path.Combine(folder, "relations.csv")));

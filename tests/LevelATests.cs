@@ -91,7 +91,7 @@ namespace D2Conversion.Tests
         }
 
         [Fact]
-        public void WithoutTheBaseFileTheComplianceCanNotBeChecked()
+        public void WithoutAReadableBaseFileTheComplianceCanNotBeChecked()
         {
             Models m = new Models();
             Configuration config = new ConfigurationManager(m.Dialogs).Load();
@@ -100,6 +100,13 @@ namespace D2Conversion.Tests
             m = Models.Load(Models.DataFile("Model21.xml"), false, config);
 
             Assert.Contains(m.LogLines, l => l.Contains("Could not check compliance with Level A. Expected file") && l.Contains("LevelAModel3.sbm"));
+
+            // a file that is no selection: the cause is logged and the file is not held open
+            string baseFile = Path.Combine(config.BaseFilePath, "LevelAModel3.sbm");
+            File.WriteAllText(baseFile, "<Other/>");
+            m = Models.Load(Models.DataFile("Model21.xml"), false, config);
+            Assert.Contains(m.LogLines, l => l.Contains("the selection file " + baseFile + " could not be read."));
+            File.WriteAllText(baseFile, "");
         }
     }
 }

@@ -71,6 +71,9 @@ namespace D2Conversion.Tests
             D2Attribute comment = m.Class("Situation").attributes.Single(a => a.name == "comment");
             Assert.Equal("String", model.d2Types[comment.type].name);
             Assert.True(comment.upperBoundUnlimited);
+            Assert.Equal("C1", comment.originalCode);
+            Assert.Null(comment.origin);
+            Assert.Equal(12, m.Class("D2LogicalModel").relations.Single().upperBound);
             Assert.Same(m.Class("Situation"), comment.Component);
 
             // each attribute, literal and association has its own kernelModel tagged value
@@ -125,7 +128,7 @@ namespace D2Conversion.Tests
         }
 
         [Fact]
-        public void AFileOfAnotherXmiVersionGivesAMessageAndNoModel()
+        public void AFileOfAnotherXmiVersionOrNotReadableGivesAMessageAndNoModel()
         {
             string file = Path.Combine(Models.NewFolder(), "other.xml");
             File.WriteAllText(file, "<XMI xmi.version=\"1.2\"/>");
@@ -135,6 +138,21 @@ namespace D2Conversion.Tests
 
             Assert.Null(parser.LoadXMIData(file));
             Assert.Contains(dialogs.Messages, s => s.StartsWith("Unsupported XMI version"));
+
+            File.WriteAllText(file, "<XMI xmi.version=\"1.1\"><broken");
+            Assert.Null(parser.LoadXMIData(file));
+            Assert.Equal("Load Error: Error while loading the XMI file. Conversion cancelled", dialogs.Messages.Last());
+
+            // the first package has another stereotype than D2Package or D2Namespace
+            string otherRoot = Models.ChangedFile("Model21.xml", xmi =>
+            {
+                XmlNode payload = xmi.SelectSingleNode("//*[@base_Package='P_Payload']");
+                XmlElement external = xmi.CreateElement(payload.Prefix, "ExternalNamespace", payload.NamespaceURI);
+                external.SetAttribute("base_Package", "P_Payload");
+                payload.ParentNode.ReplaceChild(external, payload);
+            });
+            Assert.Null(parser.LoadXMIData(otherRoot));
+            Assert.StartsWith("Error: The root of the exported model is not a D2Package or a D2Namespace!", dialogs.Messages.Last());
         }
     }
 }

@@ -158,9 +158,15 @@ namespace D2Conversion.Tests
             Models m = Models.Load21();
             string folder = Models.NewFolder();
             m.Manager.TargetPath = folder;
+            m.Manager.showComments = true;
+            D2Attribute comment = m.Class("Accident").attributes.Single(a => a.name == "comment");
+            comment.lowerBound = 2;
+            comment.definition = "";
+            m.Class("Accident").attributes.Single(a => a.name == "accidentCode").type = "T_Missing";
 
             Assert.True(m.Manager.GeneratePSM(PSM.JSON));
 
+            Assert.Contains(m.LogLines, l => l.Contains("[Warning]") && l.Contains("the type of the element 'accidentCode' in class 'Accident' could not be generated."));
             Dictionary<string, JObject> files = JsonFiles(folder);
             Assert.Equal(new[] { "DATEXII_3_Common.json", "DATEXII_3_D2Payload.json", "DATEXII_3_Situation.json" }, files.Keys.OrderBy(k => k).ToArray());
 
@@ -168,10 +174,13 @@ namespace D2Conversion.Tests
             Assert.Equal(new[] { "id", "version", "overallSeverity", "relatedSituation", "situationRecord", "_situationExtension" },
                 ((JObject)situation["properties"]).Properties().Select(p => p.Name).ToArray());
             Assert.Contains("situationRecord", situation["required"].Values<string>());
-            JObject comment = (JObject)files["DATEXII_3_Situation.json"]["definitions"]["Accident"]["properties"]["comment"];
-            Assert.Equal("array", (string)comment["type"]);
-            Assert.Equal(0, (int)comment["minItems"]);
-            Assert.Equal("DATEXII_3_Common.json#/definitions/String", (string)comment["items"]["$ref"]);
+            JObject accident = (JObject)files["DATEXII_3_Situation.json"]["definitions"]["Accident"];
+            Assert.Contains("comment", accident["required"].Values<string>());
+            JObject commentSchema = (JObject)accident["properties"]["comment"];
+            Assert.Null(commentSchema["description"]);
+            Assert.Equal("array", (string)commentSchema["type"]);
+            Assert.Equal(2, (int)commentSchema["minItems"]);
+            Assert.Equal("DATEXII_3_Common.json#/definitions/String", (string)commentSchema["items"]["$ref"]);
             Assert.Equal(new[] { "highest", "low", "_extended" }, files["DATEXII_3_Common.json"]["definitions"]["SeverityEnum"]["enum"].Values<string>().ToArray());
         }
 
@@ -224,6 +233,19 @@ namespace D2Conversion.Tests
             Assert.False(m.Manager.GeneratePSM(PSM.JSON));
 
             Assert.Equal(2, m.Dialogs.Messages.Count(s => s == "Conversion error: An error occured while transforming the classes."));
+            Assert.Empty(Directory.GetFiles(folder));
+
+            // a level B extension of a class that fails: it is associated with a class whose generalization is missing
+            Models extended = Models.Load21();
+            D2Component broken = new D2Component { ID = "C_Broken", name = "Broken", generate = true, SuperD2Component = "C_Missing" };
+            D2Component failing = new D2Component { ID = "C_Failing", name = "AccidentExtension", generate = true, isExtension = true, extension = "levelb", SuperD2Component = "C_Accident" };
+            broken.package = failing.package = extended.Class("Accident").package;
+            failing.relations.Add(new D2Relation { role = "broken", target = "C_Broken", generate = true });
+            extended.Manager.Umlmodel.d2Components.Add(broken.ID, broken);
+            extended.Manager.Umlmodel.d2Components.Add(failing.ID, failing);
+            extended.Manager.TargetPath = folder;
+
+            Assert.False(extended.Manager.GeneratePSM(PSM.XMLSchema));
             Assert.Empty(Directory.GetFiles(folder));
         }
     }

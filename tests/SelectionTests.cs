@@ -34,6 +34,11 @@ namespace D2Conversion.Tests
             Assert.Equal(5, loaded.Class("Situation").relations[0].newUpperBound);
             Assert.Equal(-1, loaded.Class("Situation").relations[0].newLowerBound);
             Assert.Equal(new[] { true, false }, ((D2Enumeration)loaded.Type("SeverityEnum")).d2Litteral.Select(l => l.generate).ToArray());
+
+            // a file that is no selection is not held open
+            File.WriteAllText(file, "<Other/>");
+            Assert.Null(loaded.Manager.DeSerialize(file));
+            File.WriteAllText(file, "");
         }
 
         private class ClickableTree : ImageTriStateTreeView
