@@ -17,15 +17,20 @@ namespace D2_Conversion
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
 
             m_path = path;
+            try
+            {
+                CreateIndex();
 
-            CreateIndex();
+                ExportPackage(model.rootPackage, "");
+            }
+            finally
+            {
+                if (m_indexFile != null)
+                    m_indexFile.Close();
 
-            ExportPackage(model.rootPackage, "");
-
-            m_indexFile.Close();
-
-            //restore culture
-            Thread.CurrentThread.CurrentCulture = oci;
+                //restore culture
+                Thread.CurrentThread.CurrentCulture = oci;
+            }
                        
             return true;
         }

@@ -82,6 +82,19 @@ namespace D2Conversion.Tests
             string[] accident = File.ReadAllLines(Path.Combine(folder, "D2Payload", "Situation", "Accident", "Accident.rst"));
             Assert.Equal(".. _Accident:", accident[0]);
             Assert.Contains("* numberOfVehiclesInvolved", accident);
+
+            // a target folder that is not there fails, and the culture is given back
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Throws<DirectoryNotFoundException>(() => new ExportToRst().Export(m.Manager.Umlmodel, true, Path.Combine(folder, "missing")));
+                Assert.Equal("de-DE", Thread.CurrentThread.CurrentCulture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
